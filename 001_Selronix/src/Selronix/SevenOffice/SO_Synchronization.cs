@@ -1,0 +1,480 @@
+using System;
+using System.Net;
+using System.Data.OleDb;
+using System.Web.Services.Protocols;
+using SO.Class;
+using System.Threading;
+
+namespace Selronix.SevenOffice
+{
+    partial class SO_Synchronization
+    {
+        #region  Functions and Subroutine
+        /// <summary>
+        /// Pulls companies changed since the stored date for sync key 2, with their related
+        /// persons. Each one is matched to a local contact by Seven Office Id, then by ExternalId.
+        /// It is then inserted or updated. The method always returns true, whatever happened.
+        /// </summary>
+        public bool Sync_Contac_SO_POS()
+        {
+            errhndlr_obj = new SO_ErrorHandler();
+            errhndlr_obj.MakeEntry("Synkroniserer kontakt fra SO til POS" + "\n");
+
+            errhndlr_obj = new SO_ErrorHandler();
+            errhndlr_obj.MakeEntry("Henter kontakter...." + "\n");
+
+            bl = Authenticate();
+            if (bl)
+            {
+                // Both service clients reuse _CookieContainer, and they are built only after
+                // Authenticate has succeeded.
+                cmp_service_obj = new SO.Service_Ref_CompanyService.CompanyService();
+                cmp_service_obj.Url = "https://api.24sevenoffice.com/CRM/Company/V001/CompanyService.asmx";
+                cmp_service_obj.CookieContainer = _CookieContainer;
+                cmp_search_param = new SO.Service_Ref_CompanyService.CompanySearchParameters();
+                // Key 2 must match the key written by MakeEntry_Last_Sync_Date after the loop.
+                // Companies and their contact persons share this one date.
+                string last_sync_date = new SO_DataObject().Get_Last_Sync_Date(2);
+                if (last_sync_date == "")
+                {
+                    last_sync_date = "2000-01-01";
+                }
+                cmp_search_param.ChangedAfter = Convert.ToDateTime(last_sync_date);
+                string[] outfileds = {"Id", "OrganizationNumber", "Name", "FirstName", "ExternalId", "NickName", 
+                                         "Addresses", "PhoneNumbers", "EmailAddresses", "Url", "Country", "Type", "Status", "Relations"};
+
+                arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    // -1 is the infinite timeout, so a hanging GetCompanies call blocks this run
+                    // indefinitely.
+                    cmp_service_obj.Timeout = -1;
+                    arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, outfileds);
+
+                    // Companies with a blank name are dropped before counting and syncing. A null
+                    // Name throws here and ends the run through the catch below.
+                    arr_cmplist =  Array.FindAll(arr_cmplist, x => x.Name.Trim() != "");
+
+                    // The last sync date is written only inside this branch, after every company
+                    // has been handled. With no hits, or when any company throws, the date is not
+                    // advanced and the next run fetches from the same point again.
+                    if (arr_cmplist.Length != 0)
+                    {
+                        errhndlr_obj = new SO_ErrorHandler();
+                        errhndlr_obj.MakeEntry("Totalt antall kontakter funnet: " + arr_cmplist.Length.ToString() + "\n");
+
+                        // -1 means "not yet resolved". Each value is looked up once per run and
+                        // reused for every company. A "Standard" entry is created when the lookup
+                        // finds none.
+                        int DATA16 = -1;
+                        int DATA17 = -1;
+                        int DATA12 = -1;
+                        int PAYTERM = -1;
+                        int CNTCOUNTRY = -1;
+                        int CNTDLVCOUNTRY = -1; 
+
+                        foreach (var item_cmpobj in arr_cmplist)
+                        {
+                            errhndlr_obj = new SO_ErrorHandler();
+                            errhndlr_obj.MakeEntry("Synkroniserer kontakt Id: " + item_cmpobj.Id + "   kontakt navn:" + item_cmpobj.Name + "\n");
+
+                            int pcontid = 0;
+                            // 0 means no local match by Seven Office Id, and only then is
+                            // ExternalId tried. pcontid <= 0 after both lookups leads to an
+                            // insert.
+                            pcontid =  new SO_DataObject().Check_Contac_On_SO_ContacId(item_cmpobj.Id.ToString());
+                            if (pcontid == 0)
+                            {
+                                if (item_cmpobj.ExternalId != "")
+                                {
+                                    pcontid =  new SO_DataObject().Get_ContacId_On_SO_ExternalId(item_cmpobj.ExternalId);
+                                }
+                            }
+
+                            //generate the cpersid, cntid values                        
+                            rd_cpersid = new Random();
+                            // Each id is offset from the one before. With Next() = 1,000,000,
+                            // contid is at most 1,009,998, srcid at most 1,109,996 and dlvid at
+                            // most 1,209,994. The sums are unchecked, so a start near int.MaxValue
+                            // wraps to a negative id.
+                            new_cpersid = rd_cpersid.Next();
+                            rd_contid = new Random();
+                            new_contid = new_cpersid + rd_contid.Next(9999);
+                            rd_srcid = new Random();
+                            new_srcid = new_contid + rd_srcid.Next(99999);
+                            rd_dlvid = new Random();
+                            new_dlvid = new_srcid + rd_dlvid.Next(99999);
+
+                            //Assign Data12 - Priority
+                            if (DATA12 == -1)
+                            {
+                                DATA12 = new SO_DataObject().Get_NR_From_Clisys(12);
+                                if (DATA12 == -1)
+                                {
+                                    new SO_DataObject().Insert_Clisys_Entry(12, "Standard", "");
+                                    DATA12 = new SO_DataObject().Get_NR_From_Clisys(12);
+                                }
+                            }
+
+                            //Assign Payterm
+                            int paytermid = -1;
+                            if (PAYTERM == -1)
+                            {
+                                // The payment term header must exist before its item, because the
+                                // item is keyed by the returned paytermid. PAYTERM holds the
+                                // item-level id, not the header id.
+                                paytermid =  new SO_DataObject().Check_Payterm();
+                                if (paytermid == -1)
+                                {
+                                    new SO_DataObject().Insert_Payterm_Entry("Standard");
+                                    paytermid =  new SO_DataObject().Check_Payterm();
+                                    new SO_DataObject().Insert_Payterm_Item_Entry("Standard", paytermid, "");
+                                    PAYTERM =  new SO_DataObject().Check_PaytermL(paytermid);
+                                }
+                                else
+                                {
+                                    PAYTERM =  new SO_DataObject().Check_PaytermL(paytermid);
+                                }                                
+                            }
+
+                            //Assign Data16 - Grupp
+                            if (DATA16 == -1)
+                            {
+                                DATA16 = new SO_DataObject().Get_NR_From_Clisys(16);
+                                if (DATA16 == -1)
+                                {
+                                    new SO_DataObject().Insert_Clisys_Entry(16, "Standard", "");
+                                    DATA16 = new SO_DataObject().Get_NR_From_Clisys(16);
+                                }
+                            }
+
+                            //Assign Data17 - Segment
+                            if (DATA17 == -1)
+                            {
+                                DATA17 = new SO_DataObject().Get_NR_From_Clisys(17);
+                                if (DATA17 == -1)
+                                {
+                                    new SO_DataObject().Insert_Clisys_Entry(17, "Standard", "");
+                                    DATA17 = new SO_DataObject().Get_NR_From_Clisys(17);
+                                }
+                            }
+
+                            //Assign Country 
+                            if (CNTCOUNTRY == -1)
+                            {
+                                CNTCOUNTRY =  new SO_DataObject().Get_CountryId();
+                                if (CNTCOUNTRY == -1)
+                                {
+                                    new SO_DataObject().Insert_Country("Norge");
+                                    CNTCOUNTRY =  new SO_DataObject().Get_CountryId();
+                                }
+                            }
+                            // Both countries resolve through the same Get_CountryId. After the
+                            // block above has inserted "Norge", this lookup normally finds it
+                            // instead of inserting a second one.
+                            if (CNTDLVCOUNTRY == -1)
+                            {
+                                CNTDLVCOUNTRY =  new SO_DataObject().Get_CountryId();
+                                if (CNTDLVCOUNTRY == -1)
+                                {
+                                    new SO_DataObject().Insert_Country("Norge");
+                                    CNTDLVCOUNTRY =  new SO_DataObject().Get_CountryId();
+                                }
+                            }
+                                                        
+
+                            //Check type - 0 for company - 1 for people
+                            int tp = 0;
+                            // Only the "Consumer" type is stored as a person (1). Every other
+                            // company type is stored as a company (0).
+                            if (item_cmpobj.Type.ToString() == "Consumer")
+                            {
+                                tp = 1;
+                            }
+                            else
+                            {
+                                tp = 0;
+                            }
+
+                            //Assign contact person
+                            if (item_cmpobj.Relations == null)
+                            {
+                                arr_contactperson = new ContactPerson[0];
+                            }
+                            else
+                            {
+                                arr_relation = new SO.Service_Ref_CompanyService.Relation[0];
+                                arr_relation = item_cmpobj.Relations;
+                                // The array is sized to the relation count, but a slot is filled
+                                // only when the person lookup returns a row. Relations with no
+                                // person leave null entries at the end of the array.
+                                arr_contactperson = new ContactPerson[arr_relation.Length];
+                                int cperid = 0;
+                                int selinumber = 0;
+                                foreach (var item_relobj in arr_relation)
+                                {
+                                    cperid = item_relobj.ContactId;
+
+                                    // The person service has its own host and URL, distinct from
+                                    // the company service. A new client is built for every
+                                    // relation.
+                                    person_service_obj = new SO.Service_Ref_PersonService.PersonService();
+                                    person_service_obj.Url = "https://webservices.24sevenoffice.com/CRM/Contact/PersonService.asmx";
+                                    person_service_obj.CookieContainer = _CookieContainer;
+                                    person_search_param = new SO.Service_Ref_PersonService.PersonSearchParameters();
+                                    person_search_param.Id = cperid;
+
+                                    SO.Service_Ref_PersonService.PersonItem[] arr_prp = new SO.Service_Ref_PersonService.PersonItem[0];
+                                    arr_prp = person_service_obj.GetPersonsDetailed(person_search_param);
+                                    if (arr_prp.Length != 0)
+                                    {
+                                        cntperson_obj = new ContactPerson();
+
+                                        cntperson_obj.CPERSID = Convert.ToInt32(arr_prp[0].Id);
+                                        if (pcontid <= 0)
+                                        {
+                                            cntperson_obj.CONTID = new_contid;
+                                        }
+                                        else
+                                        {
+                                            cntperson_obj.CONTID = pcontid;
+                                        }
+                                        
+                                        cntperson_obj.FIRSTNAME = arr_prp[0].FirstName;
+                                        cntperson_obj.MIDDLENAME = "";
+                                        cntperson_obj.LASTNAME = arr_prp[0].LastName;
+                                        cntperson_obj.CONTNAME = item_cmpobj.Name;
+                                        cntperson_obj.SALUTATION = "(Ingen)";
+                                        cntperson_obj.DATA16 = DATA16;
+                                        cntperson_obj.DATA17 = DATA17;
+                                        cntperson_obj.TITLE = "";
+                                        cntperson_obj.TITLE2 = "";
+
+                                        cntperson_obj.PHONEWORK = "";
+                                        cntperson_obj.PHONEWORK2 = "";
+                                        cntperson_obj.CELLUAR = "";
+                                        cntperson_obj.CELLUAR2 = "";
+                                        // At most two numbers are copied, and the work and cell
+                                        // fields get the same values. With three or more numbers
+                                        // no branch matches, so all four fields stay empty.
+                                        if (arr_prp[0].PhoneNumbers == null)
+                                        {
+                                            cntperson_obj.PHONEWORK = "";
+                                            cntperson_obj.PHONEWORK2 = "";
+                                            cntperson_obj.CELLUAR = "";
+                                            cntperson_obj.CELLUAR2 = "";
+                                        }
+                                        else if (arr_prp[0].PhoneNumbers.Length == 0)
+                                        {
+                                            cntperson_obj.PHONEWORK = "";
+                                            cntperson_obj.PHONEWORK2 = "";
+                                            cntperson_obj.CELLUAR = "";
+                                            cntperson_obj.CELLUAR2 = "";
+                                        }
+                                        else if (arr_prp[0].PhoneNumbers.Length == 1)
+                                        {
+                                            cntperson_obj.PHONEWORK = arr_prp[0].PhoneNumbers[0].Value;
+                                            cntperson_obj.PHONEWORK2 = "";
+                                            cntperson_obj.CELLUAR = arr_prp[0].PhoneNumbers[0].Value;
+                                            cntperson_obj.CELLUAR2 = "";
+                                        }
+                                        else if (arr_prp[0].PhoneNumbers.Length == 2)
+                                        {
+                                            cntperson_obj.PHONEWORK = arr_prp[0].PhoneNumbers[0].Value;
+                                            cntperson_obj.PHONEWORK2 = arr_prp[0].PhoneNumbers[1].Value;
+                                            cntperson_obj.CELLUAR = arr_prp[0].PhoneNumbers[0].Value;
+                                            cntperson_obj.CELLUAR2 = arr_prp[0].PhoneNumbers[1].Value;
+                                        }
+                                        cntperson_obj.FAX = arr_prp[0].FaxNumber.Value;
+                                        cntperson_obj.FAX2 = "";
+                                        cntperson_obj.SKYPENAME = "";
+                                        cntperson_obj.SKYPEINNO = "";
+
+                                        cntperson_obj.EMAIL = "";
+                                        cntperson_obj.EMAIL2 = "";
+                                        // Same rule as the phones: one or two addresses are
+                                        // copied, and three or more leave both fields empty.
+                                        if (arr_prp[0].EmailAddresses == null)
+                                        {
+                                            cntperson_obj.EMAIL = "";
+                                            cntperson_obj.EMAIL2 = "";
+                                        }
+                                        else if (arr_prp[0].EmailAddresses.Length == 0)
+                                        {
+                                            cntperson_obj.EMAIL = "";
+                                            cntperson_obj.EMAIL2 = "";
+                                        }
+                                        else if (arr_prp[0].EmailAddresses.Length == 1)
+                                        {
+                                            cntperson_obj.EMAIL = arr_prp[0].EmailAddresses[0].Value;
+                                            cntperson_obj.EMAIL2 = "";
+                                        }
+                                        else if (arr_prp[0].EmailAddresses.Length == 2)
+                                        {
+                                            cntperson_obj.EMAIL = arr_prp[0].EmailAddresses[0].Value;
+                                            cntperson_obj.EMAIL2 = arr_prp[0].EmailAddresses[1].Value;
+                                        }                                        
+                                        cntperson_obj.INACTIV = 0;
+                                        cntperson_obj.BDATE = System.DateTime.Now;
+                                        cntperson_obj.BORN_NO = "";
+                                        cntperson_obj.REGDATE = System.DateTime.Now;
+                                        cntperson_obj.WWW = arr_prp[0].Url;
+
+                                        arr_contactperson[selinumber] = cntperson_obj;
+
+                                        selinumber++;
+                                    }
+                                }
+                            }                           
+
+                            //check the phone number - mobile, primary or home
+                            string cphone = "";
+                            // Company phone priority is Mobile, then Primary, then Home. A company
+                            // with only a work number gets an empty phone.
+                            if (item_cmpobj.PhoneNumbers == null)
+                            {
+                                cphone = "";
+                            }
+                            else if (item_cmpobj.PhoneNumbers.Mobile != null)
+                            {
+                                cphone = item_cmpobj.PhoneNumbers.Mobile.Value.ToString();
+                            }
+                            else if (item_cmpobj.PhoneNumbers.Primary != null)
+                            {
+                                cphone = item_cmpobj.PhoneNumbers.Primary.Value.ToString();
+                            }
+                            else if (item_cmpobj.PhoneNumbers.Home != null)
+                            {
+                                cphone = item_cmpobj.PhoneNumbers.Home.Value.ToString();
+                            }
+
+                            //check the email address - invoice,primary,home,work
+                            string cemail = "";
+                            // Company email priority is Invoice, then Primary, then Home, then
+                            // Work.
+                            if (item_cmpobj.EmailAddresses == null)
+                            {
+                                cemail = "";
+                            }
+                            else if (item_cmpobj.EmailAddresses.Invoice != null)
+                            {
+                                cemail = item_cmpobj.EmailAddresses.Invoice.Value.ToString();
+                            }
+                            else if (item_cmpobj.EmailAddresses.Primary != null)
+                            {
+                                cemail = item_cmpobj.EmailAddresses.Primary.Value.ToString();
+                            }
+                            else if (item_cmpobj.EmailAddresses.Home != null)
+                            {
+                                cemail = item_cmpobj.EmailAddresses.Home.Value.ToString();
+                            }
+                            else if (item_cmpobj.EmailAddresses.Work != null)
+                            {
+                                cemail = item_cmpobj.EmailAddresses.Work.Value.ToString();
+                            }
+
+                            string cpostal = "";
+                            string cstate = "";
+                            string ccity = "";
+                            string cstreet = "";
+                            string cpost_postal = "";
+                            string cpost_state = "";
+                            string cpost_city = "";
+                            string cpost_street = "";
+                            // The Delivery address fills the block passed with 1 and CNTCOUNTRY.
+                            // The Post address fills the block passed with 2 and CNTDLVCOUNTRY. A
+                            // missing part leaves its four fields empty.
+                            if (item_cmpobj.Addresses == null)
+                            {
+                                cpostal = "";
+                                cstate = "";
+                                ccity = "";
+                                cstreet = "";
+                                cpost_postal = "";
+                                cpost_state = "";
+                                cpost_city = "";
+                                cpost_street = "";
+                            }
+                            else
+                            {
+                                if (item_cmpobj.Addresses.Delivery != null)
+                                {
+                                    cpostal = item_cmpobj.Addresses.Delivery.PostalCode.ToString();
+                                    cstate = item_cmpobj.Addresses.Delivery.State.ToString();
+                                    ccity = item_cmpobj.Addresses.Delivery.City.ToString();
+                                    cstreet = item_cmpobj.Addresses.Delivery.Street.ToString();
+                                }
+
+                                if (item_cmpobj.Addresses.Post != null)
+                                {
+                                    cpost_postal = item_cmpobj.Addresses.Post.PostalCode.ToString();
+                                    cpost_state = item_cmpobj.Addresses.Post.State.ToString();
+                                    cpost_city = item_cmpobj.Addresses.Post.City.ToString();
+                                    cpost_street = item_cmpobj.Addresses.Post.Street.ToString();
+                                }
+                            }
+
+                            int cust_id = 0;
+                            cust_id =  Get_Contact_CustId(item_cmpobj.Id, item_cmpobj.ExternalId);
+
+
+                            // New contacts get the freshly generated contid, dlvid and srcid. The
+                            // Seven Office Id is passed twice, as in the update call.
+                            if (pcontid <= 0)
+                            {
+                                ex_stat =  new SO_DataObject().Insert_G_CONTAC(item_cmpobj.Name.Trim(),
+                                tp.ToString(), cphone, "", "", cemail, item_cmpobj.Url,
+                                item_cmpobj.OrganizationNumber, DATA12, new_contid, PAYTERM, 0, arr_contactperson, 1, CNTCOUNTRY,
+                                cpostal, cstate, ccity, cstreet, 2, CNTDLVCOUNTRY,
+                                cpost_postal, cpost_state, cpost_city, cpost_street, item_cmpobj.Id.ToString(), item_cmpobj.Id.ToString(), new_dlvid, new_srcid, cust_id);
+                            }
+                            else
+                            {
+                                if (last_sync_date != "2000-01-01")
+                                {
+                                    ex_stat =  new SO_DataObject().Update_G_CONTAC(item_cmpobj.Name.Trim(),
+                                    tp.ToString(), cphone, "", "", cemail, item_cmpobj.Url,
+                                    item_cmpobj.OrganizationNumber, DATA12, pcontid, PAYTERM, 0, arr_contactperson, 1, CNTCOUNTRY,
+                                    cpostal, cstate, ccity, cstreet, 2, CNTDLVCOUNTRY,
+                                    cpost_postal, cpost_state, cpost_city, cpost_street, item_cmpobj.Id.ToString(), item_cmpobj.Id.ToString(), cust_id);
+                                }
+                                else
+                                {
+                                    new SO_DataObject().Update_Contac_Pk_Id_Conditional_On_SO_Id(pcontid, item_cmpobj.Id);                                        
+                                }
+                            }
+                        }
+                    //make entry on last sync date for contac 2 - company and contact are synchronized in the same function
+                      new SO_DataObject().MakeEntry_Last_Sync_Date(2);
+                }
+                    else
+                    {
+                        errhndlr_obj = new SO_ErrorHandler();
+                        errhndlr_obj.MakeEntry("Ingen kontakter funnet" + "\n");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errhndlr_obj = new SO_ErrorHandler();
+                    // An exception from any company ends the loop. Companies already written stay
+                    // written, and the sync date is not advanced.
+                    errhndlr_obj.MakeEntry("Feil ved henting av produktliste fra Seven Office." + ex.Message + "\n");
+                }
+            }
+            else
+            {
+                errhndlr_obj = new SO_ErrorHandler();
+                errhndlr_obj.MakeEntry("Autentisering mislyktes" + "\n");
+            }
+
+            // Reached on every path, including failed authentication and a caught exception. This
+            // log line and the return value therefore do not show whether anything was
+            // synchronized.
+            errhndlr_obj = new SO_ErrorHandler();
+            errhndlr_obj.MakeEntry("Synkronisering av kontakt avsluttet med hell" + "\n");
+            return true;
+        }
+        #endregion
+    }
+}
