@@ -8,12 +8,12 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Xml;
-using Selronix.SevenOffice.SO.Service_Ref_AccountService;
-using Selronix.SevenOffice.SO.Service_Ref_Authenticate;
-using Selronix.SevenOffice.SO.Service_Ref_CompanyService;
-using Selronix.SevenOffice.SO.Service_Ref_InvoiceService;
-using Selronix.SevenOffice.SO.Service_Ref_ProductService;
-using Selronix.SevenOffice.SO.Service_Ref_TransactionService;
+using SO.Service_Ref_AccountService;
+using SO.Service_Ref_Authenticate;
+using SO.Service_Ref_CompanyService;
+using SO.Service_Ref_InvoiceService;
+using SO.Service_Ref_ProductService;
+using SO.Service_Ref_TransactionService;
 
 namespace Selronix.SevenOffice
 {
