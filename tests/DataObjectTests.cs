@@ -1,0 +1,119 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using Selronix.SevenOffice;
+using SO.Class;
+using Xunit;
+
+// SO_DataObject against the SQL Server stand-in (port POS_TEST_PORT), with the connection string read from
+// app.config.xml the way the service reads it.
+public class DataObjectTests
+{
+    // fresh keys per run, so the tests also pass against a database left from an earlier run
+    static readonly int Id = new Random().Next(1000, 400000) * 1000;
+
+    static DataObjectTests()
+    {
+        File.WriteAllText(SO_DataObject.GetConfigFilePath(), "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings>" +
+            "<add name=\"constr_online\" connectionString=\"Data Source=127.0.0.1," + Environment.GetEnvironmentVariable("POS_TEST_PORT") +
+            ";Initial Catalog=POS;User Id=sa;Password=x;Max Pool Size=500; Min Pool Size=10\" providerName=\"System.Data.SqlClient\"/>" +
+            "</connectionStrings></configuration>");
+        SO_DataObject.ConnectionString = new SO_DataObject().Get_ConnectionString();
+    }
+
+    static ContactPerson Person(int id, int contid, string first)
+    {
+        var p = new ContactPerson { CPERSID = id, CONTID = contid, LASTNAME = "Hansen" };
+        foreach (var prop in typeof(ContactPerson).GetProperties().Where(x => x.PropertyType == typeof(string) && x.GetValue(p) == null))
+            prop.SetValue(p, "");
+        p.FIRSTNAME = first;
+        p.CONTNAME = first + " Hansen";
+        return p;
+    }
+
+    // as SO_Synchronization: customer cid, CUSTID cid, address ids cid+1 (delivery) and cid+2 (postal)
+    static int Insert(int cid, string name, params ContactPerson[] persons)
+    {
+        return new SO_DataObject().Insert_G_CONTAC(name, "1", "22 33 44 55", "", "", "post@blabaer.no", "blabaer.no", "987654321", 0, cid, 0, 1,
+            persons, 1, 1, "0150", "", "Oslo", "Storgata 1", 2, 1, "0151", "", "Oslo", "Postboks 2", "", "", cid + 1, cid + 2, cid);
+    }
+
+    static void Exec(string sql, params object[] values)
+    {
+        using (var con = new SqlConnection(SO_DataObject.ConnectionString))
+        {
+            con.Open();
+            var cmd = new SqlCommand(sql, con);
+            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+            cmd.ExecuteNonQuery();
+        }
+    }
+
+    [Fact]
+    public void Insert_G_CONTAC_is_read_back_by_the_listing_and_the_scalar_lookups()
+    {
+        int cid = Id + 10;
+        Assert.Equal(1, Insert(cid, "Blåbær AS", Person(cid + 3, 0, "Kari")));
+
+        DataRow row = new SO_DataObject().Fetch_Webshop_Contac_Listing(cid).Rows.Cast<DataRow>().Single();
+        Assert.Equal("Blåbær AS", row["NAME"]);
+        Assert.True(Convert.ToBoolean(row["PRIVATE"]));
+        Assert.Equal(cid, Convert.ToInt32(row["CUSTID"].ToString()));
+        Assert.Equal("Storgata 1", row["DLV_STREET"]);
+        Assert.Equal("0151", row["POSTAL_ZIPCODE"]);
+        Assert.Equal(1, Convert.ToInt32(row["Total_Cpers_Count"]));
+        Assert.Equal("Kari", new SO_DataObject().Fetch_Webshop_Contac_Person_Listing(cid).Rows[0]["FIRSTNAME"]);
+
+        Assert.Equal(cid, new SO_DataObject().Get_ContacId_On_SO_ExternalId(cid.ToString()));
+        Assert.Equal(0, new SO_DataObject().Get_ContacId_On_SO_ExternalId("-5"));
+        Assert.Equal(cid, new SO_DataObject().Check_Contac_On_SO_ContacId(cid.ToString()));
+    }
+
+    [Fact]
+    public void Insert_G_CONTAC_rolls_the_whole_customer_back_when_a_later_insert_fails()
+    {
+        int cid = Id + 20;
+        Assert.Equal(1, Insert(cid, "Første AS"));
+        // the next customer's delivery address id (cid+2) is taken: its G_DELI insert fails after its G_CONTAC insert
+        Assert.Equal(-1, Insert(cid + 1, "Andre AS", Person(cid + 5, 0, "Ola")));
+        Assert.Equal(0, new SO_DataObject().Fetch_Webshop_Contac_Listing(cid + 1).Rows.Count);
+        Assert.Equal(0, new SO_DataObject().Fetch_Webshop_Contac_Person_Listing(cid + 1).Rows.Count);
+    }
+
+    [Fact]
+    public void Update_G_CONTAC_updates_known_persons_and_inserts_new_ones()
+    {
+        int cid = Id + 30;
+        Assert.Equal(1, Insert(cid, "Gammel AS", Person(cid + 3, 0, "Kari")));
+        int result = new SO_DataObject().Update_G_CONTAC("Ny AS", "0", "1", "", "", "ny@ny.no", "ny.no", "1", 0, cid, 0, 1,
+            new[] { Person(cid + 3, cid, "Karianne"), Person(cid + 4, cid, "Ola") },
+            1, 1, "5003", "", "Bergen", "Bryggen 9", 2, 1, "5004", "", "Bergen", "Postboks 9", "", "", cid);
+        Assert.Equal(1, result);
+
+        DataRow row = new SO_DataObject().Fetch_Webshop_Contac_Listing(cid).Rows[0];
+        Assert.Equal("Ny AS", row["NAME"]);
+        Assert.False(Convert.ToBoolean(row["PRIVATE"]));
+        Assert.Equal("Bryggen 9", row["DLV_STREET"]);
+        Assert.Equal("Postboks 9", row["POSTAL_STREET"]);
+        Assert.Equal(2, Convert.ToInt32(row["Total_Cpers_Count"]));
+        var names = new SO_DataObject().Fetch_Webshop_Contac_Person_Listing(cid).Rows.Cast<DataRow>().Select(r => r["FIRSTNAME"].ToString());
+        Assert.Equal(new[] { "Karianne", "Ola" }, names.OrderBy(n => n));
+    }
+
+    [Fact]
+    public void Fetch_POS_Order_Listing_for_Voucher_copies_the_order_number_before_listing()
+    {
+        int day = Id + 40, invoiced = Id + 41, open = Id + 42;
+        Exec("insert into G_ORDER(LINKID,ORDERID,INVOICEID,ONLINE_LINKID,Online_Order_Number) values(@p0,@p1,@p2,@p0,@p3)", invoiced, 7001, 9001, "SO-7001");
+        Exec("insert into G_ORDER(LINKID,ORDERID,INVOICEID,ONLINE_LINKID,Online_Order_Number) values(@p0,@p1,@p2,@p0,@p3)", open, 7002, null, "SO-7002");
+        Exec("insert into tblOrderPayment(OPID,linkid,EndOfTheDayCount) values(@p0,@p0,@p1)", invoiced, day);
+        Exec("insert into tblOrderPayment(OPID,linkid,EndOfTheDayCount) values(@p0,@p0,@p1)", open, day);
+
+        var refs = new SO_DataObject().Fetch_POS_Order_Listing_for_Voucher(day).Rows.Cast<DataRow>()
+            .ToDictionary(r => Convert.ToInt32(r["LINKID"].ToString().Trim()), r => r["Online_Reference"].ToString());
+        Assert.Equal("SO-7001", refs[invoiced]);
+        Assert.Equal("", refs[open]);
+    }
+}
