@@ -17,6 +17,8 @@ export POS_TEST_PORT=$(free_port)
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll "$POS_TEST_PORT" "$WORK/pos" "$ROOT/001_Selronix/sql/pos_schema.sql" > "$WORK/sqlserver.log" 2>&1 &
 PIDS+=($!)
 SO_PORT=$(free_port)
+# The discount matrix is input to the SO stand-in: no call of the code saves one.
+mkdir -p "$WORK/so" && cp tests/data/Discount.xml "$WORK/so/"
 export SO_SERVICE_URL="http://127.0.0.1:$SO_PORT" SO_TEST_APPID=00000000-0000-0000-0000-000000000001 SO_TEST_USER=test@example.com SO_TEST_PASSWORD=secret
 dotnet stubs/SevenOfficeApi/bin/Debug/net10.0/SevenOfficeApi.dll "$SO_PORT" "$WORK/so" "$SO_TEST_APPID" "$SO_TEST_USER" "$SO_TEST_PASSWORD" > "$WORK/so.log" 2>&1 &
 PIDS+=($!)
@@ -33,4 +35,4 @@ done
 RUN="$ROOT/tests/bin/Debug/net48"
 mkdir -p "$RUN/c:/Selronix/Selronix SevenOffice Synchronization/Files" "$RUN/c:/Selronix/Selronix SevenOffice Synchronization/SO_Files"
 ln -sfn c: "$RUN/C:"
-env "PROGRAMFILES(X86)=$WORK/pf" mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe "$ROOT/tests/bin/Debug/net48/Tests.dll" "$@"
+env "PROGRAMFILES(X86)=$WORK/pf" mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe "$ROOT/tests/bin/Debug/net48/Tests.dll" -noshadow "$@"
