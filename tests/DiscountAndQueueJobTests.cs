@@ -20,7 +20,9 @@ public class DiscountAndQueueJobTests
     [Fact]
     public void Discount_matrix_arrives_once_in_G_DISC_unless_disabled()
     {
-        TestSetup.Exec("insert into G_CONTAC (CONTID, NAME, DATA12, Online_Customer_Number) values (@p0, 'Rabatt AS', 7, '9100001')", Id);
+        // A contact already in SO, as the contact jobs leave it.
+        TestSetup.Exec("insert into G_CONTAC (CONTID, CUSTID, NAME, PRIVATE, DATA12, Online_Reference, Online_Customer_Number) values (@p0, @p1, 'Rabatt AS', 0, 7, '9100001', '9100001')",
+            Id, Id.ToString());
         const string rows = "select DATA12, CONTID, DISC, TYPE, DATA21 from G_DISC where CONTID = @p0";
 
         Pass("1");

@@ -111,9 +111,8 @@ namespace Selronix.SevenOffice
                             cmp_addresses = new Addresses();
 
                             cmp_address = new Address();
-                            // PostalArea is set twice in each address block. The region assignment
-                            // comes later and is the value that is sent.
-                            cmp_address.PostalArea = dr["POSTAL_ZIPCODE"].ToString();
+                            // The zip code goes into PostalCode and the region into PostalArea.
+                            cmp_address.PostalCode = dr["POSTAL_ZIPCODE"].ToString();
                             cmp_address.Street = dr["POSTAL_STREET"].ToString();
                             cmp_address.PostalArea = dr["POSTAL_REGION"].ToString();
                             cmp_address.City = dr["POSTAL_CITY"].ToString();
@@ -122,7 +121,7 @@ namespace Selronix.SevenOffice
                             // Each address slot gets its own Address instance, even when it holds
                             // the same data. Post and Visit both come from the POSTAL_ columns.
                             cmp_address = new Address();
-                            cmp_address.PostalArea = dr["POSTAL_ZIPCODE"].ToString();
+                            cmp_address.PostalCode = dr["POSTAL_ZIPCODE"].ToString();
                             cmp_address.Street = dr["POSTAL_STREET"].ToString();
                             cmp_address.PostalArea = dr["POSTAL_REGION"].ToString();
                             cmp_address.City = dr["POSTAL_CITY"].ToString();
@@ -130,14 +129,14 @@ namespace Selronix.SevenOffice
 
                             // Delivery and Invoice both come from the DLV_ columns.
                             cmp_address = new Address();
-                            cmp_address.PostalArea = dr["DLV_ZIPCODE"].ToString();
+                            cmp_address.PostalCode = dr["DLV_ZIPCODE"].ToString();
                             cmp_address.Street = dr["DLV_STREET"].ToString();
                             cmp_address.PostalArea = dr["DLV_REGION"].ToString();
                             cmp_address.City = dr["DLV_CITY"].ToString();
                             cmp_addresses.Delivery = cmp_address;
 
                             cmp_address = new Address();
-                            cmp_address.PostalArea = dr["DLV_ZIPCODE"].ToString();
+                            cmp_address.PostalCode = dr["DLV_ZIPCODE"].ToString();
                             cmp_address.Street = dr["DLV_STREET"].ToString();
                             cmp_address.PostalArea = dr["DLV_REGION"].ToString();
                             cmp_address.City = dr["DLV_CITY"].ToString();
@@ -600,28 +599,28 @@ namespace Selronix.SevenOffice
                             cmp_addresses = new Addresses();
 
                             cmp_address = new Address();
-                            cmp_address.PostalArea = dr["POSTAL_ZIPCODE"].ToString();
+                            cmp_address.PostalCode = dr["POSTAL_ZIPCODE"].ToString();
                             cmp_address.Street = dr["POSTAL_STREET"].ToString();
                             cmp_address.PostalArea = dr["POSTAL_REGION"].ToString();
                             cmp_address.City = dr["POSTAL_CITY"].ToString();
                             cmp_addresses.Post = cmp_address;
 
                             cmp_address = new Address();
-                            cmp_address.PostalArea = dr["POSTAL_ZIPCODE"].ToString();
+                            cmp_address.PostalCode = dr["POSTAL_ZIPCODE"].ToString();
                             cmp_address.Street = dr["POSTAL_STREET"].ToString();
                             cmp_address.PostalArea = dr["POSTAL_REGION"].ToString();
                             cmp_address.City = dr["POSTAL_CITY"].ToString();
                             cmp_addresses.Visit = cmp_address;
 
                             cmp_address = new Address();
-                            cmp_address.PostalArea = dr["DLV_ZIPCODE"].ToString();
+                            cmp_address.PostalCode = dr["DLV_ZIPCODE"].ToString();
                             cmp_address.Street = dr["DLV_STREET"].ToString();
                             cmp_address.PostalArea = dr["DLV_REGION"].ToString();
                             cmp_address.City = dr["DLV_CITY"].ToString();
                             cmp_addresses.Delivery = cmp_address;
 
                             cmp_address = new Address();
-                            cmp_address.PostalArea = dr["DLV_ZIPCODE"].ToString();
+                            cmp_address.PostalCode = dr["DLV_ZIPCODE"].ToString();
                             cmp_address.Street = dr["DLV_STREET"].ToString();
                             cmp_address.PostalArea = dr["DLV_REGION"].ToString();
                             cmp_address.City = dr["DLV_CITY"].ToString();

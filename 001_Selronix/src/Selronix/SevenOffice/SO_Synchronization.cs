@@ -344,8 +344,8 @@ namespace Selronix.SevenOffice
                                 arr_relation = new SO.Service_Ref_CompanyService.Relation[0];
                                 arr_relation = item_cmpobj.Relations;
                                 // The array is sized to the relation count, but a slot is filled
-                                // only when the person lookup returns a row. Relations with no
-                                // person leave null entries at the end of the array.
+                                // only when the person lookup returns a row. It is cut to the
+                                // filled slots after the loop.
                                 arr_contactperson = new ContactPerson[arr_relation.Length];
                                 int cperid = 0;
                                 int selinumber = 0;
@@ -463,6 +463,7 @@ namespace Selronix.SevenOffice
                                         selinumber++;
                                     }
                                 }
+                                Array.Resize(ref arr_contactperson, selinumber);
                             }                           
 
                             //check the phone number - mobile, primary or home
