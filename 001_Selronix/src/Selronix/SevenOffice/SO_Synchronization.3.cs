@@ -130,8 +130,9 @@ namespace Selronix.SevenOffice
                                     dtb_cnt = new DataTable();
                                     // The contact rows for CONTID drive the customer lookup or
                                     // creation. With several rows, the last one processed sets
-                                    // SO_ContId.
+                                    // SO_ContId; with none, no customer is sent.
                                     dtb_cnt = new SO_DataObject().Fetch_Webshop_Contac_Listing(Convert.ToInt32(row_ord["CONTID"].ToString()));
+                                    SO_ContId = int.MinValue;
 
                                     foreach (DataRow row in dtb_cnt.Rows)
                                     {
@@ -173,32 +174,32 @@ namespace Selronix.SevenOffice
                                             // trimmed name is sent as 199 characters, and a
                                             // 200-character name is sent unchanged.
                                             cmp_obj.Name = row["NAME"].ToString().Trim().Length > 200 ? row["NAME"].ToString().Trim().Substring(0, 199) : row["NAME"].ToString().Trim();
-                                            // The POS customer id is stored as NickName and the
-                                            // POS contact id as ExternalId on the new company.
-                                            cmp_obj.NickName = row["CUSTID"].ToString().Trim();
-                                            cmp_obj.ExternalId = row["CONTID"].ToString().Trim();
+                                            // The POS contact id is stored as NickName and the
+                                            // POS customer id as ExternalId on the new company.
+                                            cmp_obj.NickName = row["CONTID"].ToString().Trim();
+                                            cmp_obj.ExternalId = row["CUSTID"].ToString().Trim();
                                             cmp_addresses = new SO.Service_Ref_CompanyService.Addresses();
                                             cmp_address = new SO.Service_Ref_CompanyService.Address();
-                                            cmp_address.PostalArea = row["POSTAL_ZIPCODE"].ToString();
+                                            cmp_address.PostalCode = row["POSTAL_ZIPCODE"].ToString();
                                             cmp_address.Street = row["POSTAL_STREET"].ToString();
                                             cmp_address.PostalArea = row["POSTAL_REGION"].ToString();
                                             cmp_address.City = row["POSTAL_CITY"].ToString();
                                             cmp_addresses.Post = cmp_address;
                                             cmp_address = new SO.Service_Ref_CompanyService.Address();
-                                            cmp_address.PostalArea = row["POSTAL_ZIPCODE"].ToString();
+                                            cmp_address.PostalCode = row["POSTAL_ZIPCODE"].ToString();
                                             cmp_address.Street = row["POSTAL_STREET"].ToString();
                                             cmp_address.PostalArea = row["POSTAL_REGION"].ToString();
                                             cmp_address.City = row["POSTAL_CITY"].ToString();
                                             cmp_addresses.Visit = cmp_address;
 
                                             cmp_address = new SO.Service_Ref_CompanyService.Address();
-                                            cmp_address.PostalArea = row["DLV_ZIPCODE"].ToString();
+                                            cmp_address.PostalCode = row["DLV_ZIPCODE"].ToString();
                                             cmp_address.Street = row["DLV_STREET"].ToString();
                                             cmp_address.PostalArea = row["DLV_REGION"].ToString();
                                             cmp_address.City = row["DLV_CITY"].ToString();
                                             cmp_addresses.Delivery = cmp_address;
                                             cmp_address = new SO.Service_Ref_CompanyService.Address();
-                                            cmp_address.PostalArea = row["DLV_ZIPCODE"].ToString();
+                                            cmp_address.PostalCode = row["DLV_ZIPCODE"].ToString();
                                             cmp_address.Street = row["DLV_STREET"].ToString();
                                             cmp_address.PostalArea = row["DLV_REGION"].ToString();
                                             cmp_address.City = row["DLV_CITY"].ToString();
@@ -328,9 +329,7 @@ namespace Selronix.SevenOffice
 
                                                             arr_pers_phnumber_obj = new SO.Service_Ref_PersonService.PhoneNumber[1];
                                                             pers_phnumber_obj = new SO.Service_Ref_PersonService.PhoneNumber();
-                                                            // The phone number comes from the company row, not
-                                                            // from the person row.
-                                                            pers_phnumber_obj.Value = row["PHONE1"].ToString();
+                                                            pers_phnumber_obj.Value = row_cnt_per["CELLUAR"].ToString();
                                                             arr_pers_phnumber_obj[0] = pers_phnumber_obj;
                                                             person_item_obj.PhoneNumbers = arr_pers_phnumber_obj;
 
@@ -422,19 +421,19 @@ namespace Selronix.SevenOffice
 
                                     inv_addresses = new SO.Service_Ref_InvoiceService.Addresses();
                                     inv_address = new SO.Service_Ref_InvoiceService.Address();
-                                    inv_address.PostalArea = row_ord["Inv_Zipcode"].ToString();
+                                    inv_address.PostalCode = row_ord["Inv_Zipcode"].ToString();
                                     inv_address.Street = row_ord["Inv_Street"].ToString();
                                     inv_address.PostalArea = row_ord["Dlv_Region"].ToString();
                                     inv_address.City = row_ord["Inv_City"].ToString();
                                     inv_addresses.Post = inv_address;
                                     inv_address = new SO.Service_Ref_InvoiceService.Address();
-                                    inv_address.PostalArea = row_ord["Dlv_Zipcode"].ToString();
+                                    inv_address.PostalCode = row_ord["Dlv_Zipcode"].ToString();
                                     inv_address.Street = row_ord["Dlv_Street"].ToString();
                                     inv_address.PostalArea = row_ord["Dlv_Region"].ToString();
                                     inv_address.City = row_ord["Dlv_City"].ToString();
                                     inv_addresses.Delivery = inv_address;
                                     inv_address = new SO.Service_Ref_InvoiceService.Address();
-                                    inv_address.PostalArea = row_ord["Inv_Zipcode"].ToString();
+                                    inv_address.PostalCode = row_ord["Inv_Zipcode"].ToString();
                                     inv_address.Street = row_ord["Inv_Street"].ToString();
                                     inv_address.PostalArea = row_ord["Dlv_Region"].ToString();
                                     inv_address.City = row_ord["Inv_City"].ToString();
@@ -536,11 +535,10 @@ namespace Selronix.SevenOffice
                                                             product_obj.Price = Convert.IsDBNull(row["NetPrice"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["NetPrice"].ToString()).ToString("0.00"));
                                                             product_obj.InPrice = Convert.IsDBNull(row["PRICEIN"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["PRICEIN"].ToString()).ToString("0.00"));
                                                             product_obj.Stock = Convert.IsDBNull(row["StockBalance"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["StockBalance"].ToString()).ToString("0.00"));
-                                                            product_obj.TaxRate = Convert.IsDBNull(row["Vatrate"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["Vatrate"].ToString()).ToString("0.00"));
-                                                            product_obj.Weight = Convert.IsDBNull(row["WEIGHT"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["WEIGHT"].ToString()).ToString("0.00"));
-                                                            // SHOWGBAWEB is converted with Convert.ToBoolean,
-                                                            // which throws on a DBNull value.
-                                                            product_obj.Web = Convert.IsDBNull(row["SHOWGBAWEB"].ToString()) ? new Nullable<bool>(true) : Convert.ToBoolean(row["SHOWGBAWEB"]);                                                            
+                                                            product_obj.TaxRate = Convert.IsDBNull(row["Vatrate"]) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["Vatrate"].ToString()).ToString("0.00"));
+                                                            product_obj.Weight = Convert.IsDBNull(row["WEIGHT"]) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["WEIGHT"].ToString()).ToString("0.00"));
+                                                            // A NULL SHOWGBAWEB is sent as true.
+                                                            product_obj.Web = Convert.IsDBNull(row["SHOWGBAWEB"]) ? new Nullable<bool>(true) : Convert.ToBoolean(row["SHOWGBAWEB"]);                                                            
                                                             product_obj.EAN1 = Convert.IsDBNull(row["EANCODE"].ToString()) ? string.Empty : row["EANCODE"].ToString().Trim();
                                                             product_obj.StatusId = 1;
 
@@ -552,8 +550,8 @@ namespace Selronix.SevenOffice
                                                             dtb = new DataTable();
                                                             dtb = new SO_DataObject().Fetch_Product_Description(Convert.ToInt32(row["PK_PRODID"].ToString().Trim()), websiteid);
 
-                                                            // Web descriptions are copied from the product row
-                                                            // only when a description exists for this website.
+                                                            // Web descriptions are copied from the description
+                                                            // row only when one exists for this website.
                                                             // Otherwise both descriptions are sent empty.
                                                             if (dtb.Rows.Count == 0)
                                                             {
@@ -562,8 +560,8 @@ namespace Selronix.SevenOffice
                                                             }
                                                             else
                                                             {
-                                                                product_obj.Description = Convert.IsDBNull(row["WEBINFO"].ToString()) ? string.Empty : row["WEBINFO"].ToString().Trim();
-                                                                product_obj.DescriptionLong = Convert.IsDBNull(row["WEBINFODETAILED"].ToString()) ? string.Empty : row["WEBINFODETAILED"].ToString().Trim();
+                                                                product_obj.Description = Convert.IsDBNull(dtb.Rows[0]["WEBINFO"].ToString()) ? string.Empty : dtb.Rows[0]["WEBINFO"].ToString().Trim();
+                                                                product_obj.DescriptionLong = Convert.IsDBNull(dtb.Rows[0]["WEBINFODETAILED"].ToString()) ? string.Empty : dtb.Rows[0]["WEBINFODETAILED"].ToString().Trim();
                                                             }
 
                                                             product_service_obj = new ProductService();
@@ -798,19 +796,19 @@ namespace Selronix.SevenOffice
 
                                     inv_addresses = new SO.Service_Ref_InvoiceService.Addresses();
                                     inv_address = new SO.Service_Ref_InvoiceService.Address();
-                                    inv_address.PostalArea = row_ord["Inv_Zipcode"].ToString();
+                                    inv_address.PostalCode = row_ord["Inv_Zipcode"].ToString();
                                     inv_address.Street = row_ord["Inv_Street"].ToString();
                                     inv_address.PostalArea = row_ord["Dlv_Region"].ToString();
                                     inv_address.City = row_ord["Inv_City"].ToString();
                                     inv_addresses.Post = inv_address;
                                     inv_address = new SO.Service_Ref_InvoiceService.Address();
-                                    inv_address.PostalArea = row_ord["Dlv_Zipcode"].ToString();
+                                    inv_address.PostalCode = row_ord["Dlv_Zipcode"].ToString();
                                     inv_address.Street = row_ord["Dlv_Street"].ToString();
                                     inv_address.PostalArea = row_ord["Dlv_Region"].ToString();
                                     inv_address.City = row_ord["Dlv_City"].ToString();
                                     inv_addresses.Delivery = inv_address;
                                     inv_address = new SO.Service_Ref_InvoiceService.Address();
-                                    inv_address.PostalArea = row_ord["Inv_Zipcode"].ToString();
+                                    inv_address.PostalCode = row_ord["Inv_Zipcode"].ToString();
                                     inv_address.Street = row_ord["Inv_Street"].ToString();
                                     inv_address.PostalArea = row_ord["Dlv_Region"].ToString();
                                     inv_address.City = row_ord["Inv_City"].ToString();
@@ -842,6 +840,14 @@ namespace Selronix.SevenOffice
                                     {
                                         so_prodid = 0;
 
+                                        // A line without PRODID is sent with ProductId -1, as in
+                                        // the update path.
+                                        if (dtb_ord_list.Rows[_i]["PRODID"].ToString().Trim() == "")
+                                        {
+                                            so_prodid = -1;
+                                        }
+                                        else
+                                        {
                                         errhndlr_obj = new SO_ErrorHandler();
                                         errhndlr_obj.MakeEntry("Sjekke produkt i Seven Office Prodid: " + dtb_ord_list.Rows[_i]["PRODID"].ToString().Trim() + "\n");
 
@@ -887,9 +893,9 @@ namespace Selronix.SevenOffice
                                                 product_obj.Price = Convert.IsDBNull(row["NetPrice"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["NetPrice"].ToString()).ToString("0.00"));
                                                 product_obj.InPrice = Convert.IsDBNull(row["PRICEIN"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["PRICEIN"].ToString()).ToString("0.00"));
                                                 product_obj.Stock = Convert.IsDBNull(row["StockBalance"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["StockBalance"].ToString()).ToString("0.00"));
-                                                product_obj.TaxRate = Convert.IsDBNull(row["Vatrate"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["Vatrate"].ToString()).ToString("0.00"));
-                                                product_obj.Weight = Convert.IsDBNull(row["WEIGHT"].ToString()) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["WEIGHT"].ToString()).ToString("0.00"));
-                                                product_obj.Web = Convert.IsDBNull(row["SHOWGBAWEB"].ToString()) ? new Nullable<bool>(true) : Convert.ToBoolean(row["SHOWGBAWEB"]);
+                                                product_obj.TaxRate = Convert.IsDBNull(row["Vatrate"]) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["Vatrate"].ToString()).ToString("0.00"));
+                                                product_obj.Weight = Convert.IsDBNull(row["WEIGHT"]) ? 0 : Convert.ToDecimal(Convert.ToDecimal(row["WEIGHT"].ToString()).ToString("0.00"));
+                                                product_obj.Web = Convert.IsDBNull(row["SHOWGBAWEB"]) ? new Nullable<bool>(true) : Convert.ToBoolean(row["SHOWGBAWEB"]);
                                                 product_obj.EAN1 = Convert.IsDBNull(row["EANCODE"].ToString()) ? string.Empty : row["EANCODE"].ToString().Trim();
 
                                                 product_obj.StatusId = 1;
@@ -904,8 +910,8 @@ namespace Selronix.SevenOffice
                                                 }
                                                 else
                                                 {
-                                                    product_obj.Description = Convert.IsDBNull(row["WEBINFO"].ToString()) ? string.Empty : row["WEBINFO"].ToString().Trim();
-                                                    product_obj.DescriptionLong = Convert.IsDBNull(row["WEBINFODETAILED"].ToString()) ? string.Empty : row["WEBINFODETAILED"].ToString().Trim();
+                                                    product_obj.Description = Convert.IsDBNull(dtb.Rows[0]["WEBINFO"].ToString()) ? string.Empty : dtb.Rows[0]["WEBINFO"].ToString().Trim();
+                                                    product_obj.DescriptionLong = Convert.IsDBNull(dtb.Rows[0]["WEBINFODETAILED"].ToString()) ? string.Empty : dtb.Rows[0]["WEBINFODETAILED"].ToString().Trim();
                                                 }
 
                                                 product_service_obj = new ProductService();
@@ -1013,6 +1019,7 @@ namespace Selronix.SevenOffice
                                         else
                                         {
                                             so_prodid = arr_productlist[0].Id;
+                                        }
                                         }
 
                                         invoice_row_obj = new InvoiceRow();
