@@ -57,18 +57,6 @@ namespace Selronix.SevenOffice
             string Acco18_Name = new SO_DataObject().POS_Journal_Account_Name(18);
             string Acco22_Name = new SO_DataObject().POS_Journal_Account_Name(22);
 
-            /* Account numbers */
-            int Invoice_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(6));
-            int Bank_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(1));
-            int Credit_Card_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(2));
-            int Cash_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(3));
-            int Other_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(4));
-            int eRecfee_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(16));
-            int Credit_Account_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(15));
-            int balance_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(5));
-            int bonus_fee_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(18));
-            int rebate_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(22));
-            int cc_fee_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(19));
             // The credit cost type picks how card payments are posted further down. 0 posts the
             // gross amount per card. 1 posts the net amount per card plus one fee line for the
             // total. 2 posts the net amount and a fee line for each card. Any other value posts no
@@ -181,9 +169,8 @@ namespace Selronix.SevenOffice
                         if (Status_Types.Rows.Count > 0)
                         {
                             #region POS Sales
-                            // rec_amount is cleared once per voucher. It is not cleared per status
-                            // type or department, so each later rounding calculation sees the
-                            // invoice amounts added in earlier passes for the same voucher.
+                            // rec_amount is cleared again at the start of each pass below, so each
+                            // rounding calculation sees only the invoice amounts of its own pass.
                             rec_amount = 0;
                             Voucher_Id = Convert.ToInt32(dr_vouchers_Listing["VoucherId"].ToString().Trim());
                             journal_date = Convert.ToDateTime(dr_vouchers_Listing["Dato"].ToString().Trim());
@@ -201,6 +188,19 @@ namespace Selronix.SevenOffice
                                 // then department 1. Each pass adds its own payment lines and its
                                 // own rounding line.
                                 DepartmentId = 0;
+                                rec_amount = 0;
+                                /* Account numbers, read again for each status type (status 3 zeroes them) */
+                                int Invoice_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(6));
+                                int Bank_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(1));
+                                int Credit_Card_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(2));
+                                int Cash_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(3));
+                                int Other_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(4));
+                                int eRecfee_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(16));
+                                int Credit_Account_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(15));
+                                int balance_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(5));
+                                int bonus_fee_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(18));
+                                int rebate_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(22));
+                                int cc_fee_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(19));
                                 if (Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()) == 0)
                                 {
                                     Vch_Lnk_Details = new DataTable();
@@ -527,6 +527,7 @@ namespace Selronix.SevenOffice
                                     // invoice line needs a nonzero type 7 total, the opposite of
                                     // department 0.
                                     DepartmentId = 1;
+                                    rec_amount = 0;
                                     Vch_Lnk_Details = new DataTable();
                                     Vch_Lnk_Details = new SO_DataObject().Fetch_Orders_LinkId_For_Voucher_Conditional_StatusType(Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()), Convert.ToInt32(dr_vouchers_Listing["VoucherId"].ToString().Trim()), DepartmentId);
                                     if (Vch_Lnk_Details.Rows.Count > 0)
@@ -592,8 +593,6 @@ namespace Selronix.SevenOffice
                                         new SO_DataObject().POS_Get_Order_Payment_OTH(iLINKID, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), Voucher_Id, 8, "0", DepartmentId);
                                         Bonus_Fee = new SO_DataObject().POS_Get_Order_Payment_OTH(iLINKID, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), Voucher_Id, 12, "0", DepartmentId);
                                         Rebate = new SO_DataObject().POS_Get_Order_Payment_OTH(iLINKID, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), Voucher_Id, 14, "0", DepartmentId);
-                                        // rec_amount here still includes any department 0 invoices
-                                        // added above, because it is cleared only per voucher.
                                         Rounding = rec_amount - Bank - CreditCard - CCFee - Cash - Other_Payment - ERec_Fee - Bonus_Fee - Rebate;
                                         Rounding = Math.Round(Rounding, 2);
                                         if (Bank != 0)
@@ -847,9 +846,7 @@ namespace Selronix.SevenOffice
                                 else if (Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()) == 3)
                                 {
                                     // Every account number except the card account is set to 0.
-                                    // These are method variables and are not reloaded, so all
-                                    // later status types and vouchers in this run also use account
-                                    // 0 for these lines.
+                                    // They are read again for the next status type and voucher.
                                     Invoice_AccNo = 0;
                                     Cash_AccNo = 0;
                                     Bank_AccNo = 0;
@@ -924,9 +921,8 @@ namespace Selronix.SevenOffice
                                         new SO_DataObject().POS_Get_Order_Payment_OTH(iLINKID, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), Voucher_Id, 8, "0", DepartmentId);
                                         Bonus_Fee = new SO_DataObject().POS_Get_Order_Payment_OTH(iLINKID, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), Voucher_Id, 12, "0", DepartmentId);
                                         Rebate = new SO_DataObject().POS_Get_Order_Payment_OTH(iLINKID, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), Voucher_Id, 14, "0", DepartmentId);
-                                        // This difference is not rounded to two decimals before it
-                                        // is posted.
                                         Rounding = rec_amount - Bank - CreditCard - CCFee - Cash - Other_Payment - ERec_Fee - Bonus_Fee - Rebate;
+                                        Rounding = Math.Round(Rounding, 2);
                                         if (Bank != 0)
                                         {
                                             Entry _ent = new Entry();
@@ -1189,12 +1185,13 @@ namespace Selronix.SevenOffice
 
                                         /*  updating closed invoices in POS */
                                         dtb_inv_list_tobe_closed = new DataTable();
-                                        // The link ids of all orders on the voucher are passed to
-                                        // Close_Invoice in one call. An empty list skips the call.
+                                        // The invoice numbers of the orders on the voucher (found
+                                        // through their link ids) are passed to Close_Invoice in one
+                                        // call. An empty list skips the call.
                                         dtb_inv_list_tobe_closed = new SO_DataObject().Fetch_LinkIds_Vouchers(Voucher_Id);
                                         if (dtb_inv_list_tobe_closed.Rows.Count != 0)
                                         {
-                                            string[] lnkIds = dtb_inv_list_tobe_closed.AsEnumerable().Select(r => r["linkid"].ToString()).ToArray();
+                                            string[] lnkIds = dtb_inv_list_tobe_closed.AsEnumerable().SelectMany(r => new SO_DataObject().Fetch_Orders_Listing_Voucher_Conditional_Linkid(Convert.ToInt32(r["linkid"] as int?)).AsEnumerable()).Select(o => o["INVOICEID"].ToString()).ToArray();
                                             if (lnkIds.Length != 0)
                                                 Close_Invoice(lnkIds);
                                         }
