@@ -72,6 +72,7 @@ public class ContactJobTests
         TestSetup.Exec("insert into G_DELI(ADDRESSID,SOURCETYPE,ADRTYPE,SOURCEID,ZIPCODE,REGION,CITY,STREET) values(@p0,1,1,@p1,'0150','Oslo','Oslo','Storgata 1')", cid + 1, cid);
         TestSetup.Exec("insert into G_DELI(ADDRESSID,SOURCETYPE,ADRTYPE,SOURCEID,ZIPCODE,REGION,CITY,STREET) values(@p0,1,2,@p1,'0151','Oslo','Oslo','Postboks 2')", cid + 2, cid);
         TestSetup.Exec("insert into G_CPERS(CPERSID,CONTID,FIRSTNAME,LASTNAME,EMAIL,CELLUAR) values(@p0,@p1,'Ola',@p2,'ola@fjell.no','41000000')", cid + 3, cid, unique);
+        TestSetup.Exec("insert into G_ORDER(LINKID,ORDERID,CONTID) values(@p0,@p0,@p1)", cid + 4, cid);
         // known in SO, changed in POS
         var cmp = Companies();
         int known = cmp.SaveCompanies(new[] { new Cmp.Company { Name = "Gammelt navn", ExternalId = (cid + 5).ToString(), Type = Cmp.CompanyType.Business } })[0].Id;
@@ -92,6 +93,9 @@ public class ContactJobTests
         DataRow c = Row("select CONTID, Online_Reference, STATUS from G_CONTAC where CUSTID=@p0", cid);
         Assert.Equal(new object[] { created.Id, created.Id.ToString(), "Active" }, new[] { Convert.ToInt32(c["CONTID"]), c["Online_Reference"], c["STATUS"] });
         Assert.Equal(created.Id, Convert.ToInt32(Row("select CONTID from G_CPERS where CPERSID=@p0 and Online_Reference=@p1", ola, ola.ToString())[0]));
+        // its order and addresses move to the new id with it (S11)
+        Assert.Equal(created.Id, Convert.ToInt32(Row("select CONTID from G_ORDER where LINKID=@p0", cid + 4)[0]));
+        Assert.Equal(2, TestSetup.Query("select 1 from G_DELI where SOURCEID=@p0", created.Id).Rows.Count);
 
         var updated = cmp.GetCompanies(new Cmp.CompanySearchParameters { CompanyId = known }, All).Single();
         Assert.Equal(new object[] { "Nytt " + unique, Cmp.CompanyType.Consumer, "nytt@fjell.no" }, new object[] { updated.Name, updated.Type, updated.EmailAddresses.Primary.Value });

@@ -23,18 +23,20 @@ namespace Selronix.SevenOffice
                 try
                 {
                     // All statements run as one batch in one transaction, so either every table
-                    // moves to the new id or none does. The optional tables are updated only when
-                    // they exist in schema 'TheSchema'. Site_Activities_Details keeps USERID as
-                    // varchar, so both ids are converted before comparing.
+                    // moves to the new id or none does, orders included. The optional tables are
+                    // updated only when they exist in schema 'dbo'. Site_Activities_Details keeps
+                    // USERID as varchar, so both ids are converted before comparing.
                     cmd = new SqlCommand(@"UPDATE  G_CONTAC set CONTID=@NEWCONTID, Online_Reference=Convert(varchar(50),@NEWCONTID),Online_Customer_Number=Convert(varchar(50),@NEWCONTID),Status='Active' where CONTID=@OLDCONTID
 
 UPDATE  G_CPERS set CONTID=@NEWCONTID where CONTID=@OLDCONTID
+
+UPDATE  G_ORDER set CONTID=@NEWCONTID where CONTID=@OLDCONTID
 
 
 
 IF (EXISTS (SELECT * 
                  FROM INFORMATION_SCHEMA.TABLES 
-                 WHERE TABLE_SCHEMA = 'TheSchema' 
+                 WHERE TABLE_SCHEMA = 'dbo' 
                  AND  TABLE_NAME = 'G_ORDER_RECEIPT'))
 BEGIN
     
@@ -44,14 +46,14 @@ END
 
 IF (EXISTS (SELECT * 
                  FROM INFORMATION_SCHEMA.TABLES 
-                 WHERE TABLE_SCHEMA = 'TheSchema' 
+                 WHERE TABLE_SCHEMA = 'dbo' 
                  AND  TABLE_NAME = 'G_DELI'))
 BEGIN
 UPDATE  G_DELI set SOURCEID=@NEWCONTID where SOURCEID=@OLDCONTID
 END
 IF (EXISTS (SELECT * 
                  FROM INFORMATION_SCHEMA.TABLES 
-                 WHERE TABLE_SCHEMA = 'TheSchema' 
+                 WHERE TABLE_SCHEMA = 'dbo' 
                  AND  TABLE_NAME = 'Site_Activities_Details'))
 BEGIN
 
