@@ -49,7 +49,8 @@ public class VoucherJobTests
         var inv = new Inv.InvoiceService { CookieContainer = Session() }.SaveInvoices(new[] { new Inv.InvoiceOrder { CustomerId = company, OrderStatus = Inv.OrderSlipStateType.Invoiced,
             Distributor = Inv.Distributor.Manual, DateOrdered = DateTime.Now, OrderTotalIncVat = total, OrderTotalVat = total / 5,
             InvoiceRows = new[] { new Inv.InvoiceRow { ProductId = 4000001, RowId = 1, Price = total, Name = "Vare", Quantity = 1 } } } })[0];
-        TestSetup.Exec("insert into G_CONTAC (CONTID, CUSTID, NAME, Online_Reference) values (@p0, @p1, @p2, @p1)", link, company, "Kunde " + link);
+        // a POS-created customer: its own CUSTID, the SO id as Online_Reference
+        TestSetup.Exec("insert into G_CONTAC (CONTID, CUSTID, NAME, Online_Reference) values (@p0, @p0, @p2, @p1)", link, company, "Kunde " + link);
         TestSetup.Exec("insert into G_ORDER (LINKID, ORDERID, INVOICEID, CONTID, STATUSID, Online_Order_Number, Online_Reference) values (@p0, @p1, @p2, @p0, 5700, @p1, @p1)",
             link, inv.OrderId, inv.InvoiceId);
         return Tuple.Create(link, inv.InvoiceId);

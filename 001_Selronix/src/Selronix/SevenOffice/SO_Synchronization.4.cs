@@ -221,12 +221,12 @@ namespace Selronix.SevenOffice
                                                 /* Search and Get Customer Id From Invoice Order ID*/
                                                 cmp_service_obj = new CompanyService();
                                                 // The customer is looked up in 24SevenOffice by the
-                                                // POS customer id, and the id the service returns is
-                                                // the one used on the invoice line.
+                                                // contact's online reference (its SO id), and the id
+                                                // the service returns is the one used on the invoice line.
                                                 cmp_service_obj.Url = "https://api.24sevenoffice.com/CRM/Company/V001/CompanyService.asmx";
                                                 cmp_service_obj.CookieContainer = _CookieContainer;
                                                 cmp_search_param = new CompanySearchParameters();
-                                                cmp_search_param.CompanyId = iCUSTID;
+                                                cmp_search_param.CompanyId = Convert.ToInt32(Vch_Ord_Det.Rows[0]["Contac_Online_Reference"].ToString());
                                                 string[] req_cmp_fields = new string[2] { "Id", "Name" };
                                                 arr_cmplist = new Company[0];
                                                 // A timeout of -1 is Timeout.Infinite, so a stalled
@@ -548,7 +548,7 @@ namespace Selronix.SevenOffice
                                                 cmp_service_obj.Url = "https://api.24sevenoffice.com/CRM/Company/V001/CompanyService.asmx";
                                                 cmp_service_obj.CookieContainer = _CookieContainer;
                                                 cmp_search_param = new CompanySearchParameters();
-                                                cmp_search_param.CompanyId = iCUSTID;
+                                                cmp_search_param.CompanyId = Convert.ToInt32(Vch_Ord_Det.Rows[0]["Contac_Online_Reference"].ToString());
                                                 string[] req_cmp_fields = new string[2] { "Id", "Name" };
                                                 arr_cmplist = new Company[0];
                                                 cmp_service_obj.Timeout = -1;
@@ -878,7 +878,7 @@ namespace Selronix.SevenOffice
                                                 cmp_service_obj.Url = "https://api.24sevenoffice.com/CRM/Company/V001/CompanyService.asmx";
                                                 cmp_service_obj.CookieContainer = _CookieContainer;
                                                 cmp_search_param = new CompanySearchParameters();
-                                                cmp_search_param.CompanyId = iCUSTID;
+                                                cmp_search_param.CompanyId = Convert.ToInt32(Vch_Ord_Det.Rows[0]["Contac_Online_Reference"].ToString());
                                                 string[] req_cmp_fields = new string[2] { "Id", "Name" };
                                                 arr_cmplist = new Company[0];
                                                 cmp_service_obj.Timeout = -1;
