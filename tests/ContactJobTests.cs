@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using Selronix.SevenOffice;
 using Xunit;
-using Auth = SO.Service_Ref_Authenticate;
 using Cmp = SO.Service_Ref_CompanyService;
 using Per = SO.Service_Ref_PersonService;
 
@@ -21,11 +20,7 @@ public class ContactJobTests
 
     Cmp.CompanyService Companies()
     {
-        var auth = new Auth.Authenticate { CookieContainer = cookies };
-        if (!auth.HasSession())
-            auth.Login(new Auth.Credential { ApplicationId = new Guid(Environment.GetEnvironmentVariable("SO_TEST_APPID")), IdentityId = Guid.Empty,
-                Username = Environment.GetEnvironmentVariable("SO_TEST_USER"), Password = Environment.GetEnvironmentVariable("SO_TEST_PASSWORD") });
-        return new Cmp.CompanyService { CookieContainer = cookies };
+        return new Cmp.CompanyService { CookieContainer = TestSetup.Session(cookies) };
     }
 
     static DataRow Row(string sql, params object[] values) => TestSetup.Query(sql, values).Rows.Cast<DataRow>().Single();

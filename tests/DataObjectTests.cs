@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using Selronix.SevenOffice;
 using SO.Class;
@@ -16,11 +14,7 @@ public class DataObjectTests
 
     static DataObjectTests()
     {
-        File.WriteAllText(SO_DataObject.GetConfigFilePath(), "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings>" +
-            "<add name=\"constr_online\" connectionString=\"Data Source=127.0.0.1," + Environment.GetEnvironmentVariable("POS_TEST_PORT") +
-            ";Initial Catalog=POS;User Id=sa;Password=x;Max Pool Size=500; Min Pool Size=10\" providerName=\"System.Data.SqlClient\"/>" +
-            "</connectionStrings></configuration>");
-        SO_DataObject.ConnectionString = new SO_DataObject().Get_ConnectionString();
+        TestSetup.Configure();
     }
 
     static ContactPerson Person(int id, int contid, string first)
@@ -38,17 +32,6 @@ public class DataObjectTests
     {
         return new SO_DataObject().Insert_G_CONTAC(name, "1", "22 33 44 55", "", "", "post@blabaer.no", "blabaer.no", "987654321", 0, cid, 0, 1,
             persons, 1, 1, "0150", "", "Oslo", "Storgata 1", 2, 1, "0151", "", "Oslo", "Postboks 2", "", "", cid + 1, cid + 2, cid);
-    }
-
-    static void Exec(string sql, params object[] values)
-    {
-        using (var con = new SqlConnection(SO_DataObject.ConnectionString))
-        {
-            con.Open();
-            var cmd = new SqlCommand(sql, con);
-            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-            cmd.ExecuteNonQuery();
-        }
     }
 
     [Fact]
@@ -106,10 +89,10 @@ public class DataObjectTests
     public void Fetch_POS_Order_Listing_for_Voucher_copies_the_order_number_before_listing()
     {
         int day = Id + 40, invoiced = Id + 41, open = Id + 42;
-        Exec("insert into G_ORDER(LINKID,ORDERID,INVOICEID,ONLINE_LINKID,Online_Order_Number) values(@p0,@p1,@p2,@p0,@p3)", invoiced, 7001, 9001, "SO-7001");
-        Exec("insert into G_ORDER(LINKID,ORDERID,INVOICEID,ONLINE_LINKID,Online_Order_Number) values(@p0,@p1,@p2,@p0,@p3)", open, 7002, null, "SO-7002");
-        Exec("insert into tblOrderPayment(OPID,linkid,EndOfTheDayCount) values(@p0,@p0,@p1)", invoiced, day);
-        Exec("insert into tblOrderPayment(OPID,linkid,EndOfTheDayCount) values(@p0,@p0,@p1)", open, day);
+        TestSetup.Exec("insert into G_ORDER(LINKID,ORDERID,INVOICEID,ONLINE_LINKID,Online_Order_Number) values(@p0,@p1,@p2,@p0,@p3)", invoiced, 7001, 9001, "SO-7001");
+        TestSetup.Exec("insert into G_ORDER(LINKID,ORDERID,INVOICEID,ONLINE_LINKID,Online_Order_Number) values(@p0,@p1,@p2,@p0,@p3)", open, 7002, null, "SO-7002");
+        TestSetup.Exec("insert into tblOrderPayment(OPID,linkid,EndOfTheDayCount) values(@p0,@p0,@p1)", invoiced, day);
+        TestSetup.Exec("insert into tblOrderPayment(OPID,linkid,EndOfTheDayCount) values(@p0,@p0,@p1)", open, day);
 
         var refs = new SO_DataObject().Fetch_POS_Order_Listing_for_Voucher(day).Rows.Cast<DataRow>()
             .ToDictionary(r => Convert.ToInt32(r["LINKID"].ToString().Trim()), r => r["Online_Reference"].ToString());

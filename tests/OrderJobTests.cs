@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using Selronix.SevenOffice;
 using Xunit;
-using Auth = SO.Service_Ref_Authenticate;
 using Cmp = SO.Service_Ref_CompanyService;
 using Inv = SO.Service_Ref_InvoiceService;
 using Prd = SO.Service_Ref_ProductService;
@@ -16,15 +15,11 @@ public class OrderJobTests
     readonly int id = (Math.Abs(Guid.NewGuid().GetHashCode()) % 390000 + 10000) * 1000;
     readonly CookieContainer cookies = new CookieContainer();
 
-    static string Env(string name) { return Environment.GetEnvironmentVariable(name); }
     static object Scalar(string sql, params object[] values) { return TestSetup.Query(sql, values).Rows[0][0]; }
 
     CookieContainer Session()
     {
-        var auth = new Auth.Authenticate { CookieContainer = cookies };
-        if (!auth.HasSession())
-            auth.Login(new Auth.Credential { ApplicationId = new Guid(Env("SO_TEST_APPID")), Username = Env("SO_TEST_USER"), Password = Env("SO_TEST_PASSWORD") });
-        return cookies;
+        return TestSetup.Session(cookies);
     }
 
     // Customer, person, VAT code, active website, product "A" (already in SO, returns its SO id) and product "B"

@@ -32,10 +32,7 @@ public class SoapProxyTests
     // As SO_Synchronization.Authenticate: HasSession, else Login; every client shares the cookie container.
     CookieContainer Session()
     {
-        var auth = new Auth.Authenticate { CookieContainer = cookies };
-        if (!auth.HasSession())
-            Assert.False(string.IsNullOrEmpty(auth.Login(Credential(Environment.GetEnvironmentVariable("SO_TEST_PASSWORD")))));
-        return cookies;
+        return TestSetup.Session(cookies);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Net;
 using System.Text;
 using Selronix.SevenOffice;
 
@@ -24,7 +25,18 @@ static class TestSetup
             if (Array.IndexOf(settings, all[i]) < 0) xml.AppendFormat("<add key=\"{0}\" value=\"{1}\"/>", all[i], all[i + 1]);
         for (int i = 0; i < settings.Length; i += 2) xml.AppendFormat("<add key=\"{0}\" value=\"{1}\"/>", settings[i], settings[i + 1]);
         File.WriteAllText(SO_DataObject.GetConfigFilePath(), xml.Append("</appSettings></configuration>").ToString());
-        SO_DataObject.ConnectionString = ConnectionString;
+        // The data layer keeps the connection string it read first; read again as the service reads it.
+        SO_DataObject.ConnectionString = new SO_DataObject().Get_ConnectionString();
+    }
+
+    // Logs the container in to the SO stand-in as SO_Synchronization.Authenticate does (HasSession, else Login).
+    public static CookieContainer Session(CookieContainer cookies)
+    {
+        var auth = new SO.Service_Ref_Authenticate.Authenticate { CookieContainer = cookies };
+        if (!auth.HasSession())
+            auth.Login(new SO.Service_Ref_Authenticate.Credential { ApplicationId = new Guid(Environment.GetEnvironmentVariable("SO_TEST_APPID")), IdentityId = Guid.Empty,
+                Username = Environment.GetEnvironmentVariable("SO_TEST_USER"), Password = Environment.GetEnvironmentVariable("SO_TEST_PASSWORD") });
+        return cookies;
     }
 
     public static int Exec(string sql, params object[] values)

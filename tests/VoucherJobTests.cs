@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Selronix.SevenOffice;
 using Xunit;
 using Acc = SO.Service_Ref_AccountService;
-using Auth = SO.Service_Ref_Authenticate;
 using Cmp = SO.Service_Ref_CompanyService;
 using Inv = SO.Service_Ref_InvoiceService;
 using Trn = SO.Service_Ref_TransactionService;
@@ -34,11 +33,7 @@ public class VoucherJobTests
 
     CookieContainer Session()
     {
-        var auth = new Auth.Authenticate { CookieContainer = cookies };
-        if (!auth.HasSession())
-            auth.Login(new Auth.Credential { ApplicationId = new Guid(Environment.GetEnvironmentVariable("SO_TEST_APPID")), IdentityId = Guid.Empty,
-                Username = Environment.GetEnvironmentVariable("SO_TEST_USER"), Password = Environment.GetEnvironmentVariable("SO_TEST_PASSWORD") });
-        return cookies;
+        return TestSetup.Session(cookies);
     }
 
     // An invoiced order as J3 leaves it: company and invoice in SO, G_CONTAC/G_ORDER in POS. Returns (LINKID, INVOICEID).
