@@ -53,6 +53,8 @@ public class DiscountAndQueueJobTests
 
         for (int i = 0; i < queue.Length; i++)
             Assert.Equal(queue[i][2] == "1", TestSetup.Query("select STATUS from Site_Activities_Details where ACT_ID = @p0", (Id + i).ToString()).Rows[0][0]);
+        // The pending rows hold no real order or voucher: out of the jobs' way for the other tests.
+        TestSetup.Exec("update Site_Activities_Details set STATUS = 0 where ACT_ID in (@p0, @p1)", (Id + 6).ToString(), (Id + 7).ToString());
         DataRow product = TestSetup.Query("select VATCODEID, DATA21B from G_PROD where PK_PRODID = @p0", Id).Rows[0];
         Assert.Equal(3, Convert.ToInt32(product[0]));
         Assert.Equal(DBNull.Value, product[1]);
