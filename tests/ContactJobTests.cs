@@ -11,7 +11,6 @@ using Per = SO.Service_Ref_PersonService;
 // The contact jobs J1 (SO to POS) and J2 (POS to SO) as the service calls them, against both stand-ins.
 public class ContactJobTests
 {
-    const string Log = @"c:\Selronix\Selronix SevenOffice Synchronization\Sync_SevenOffice.txt";
     static readonly string[] All = { "Id", "Name", "ExternalId", "Addresses", "PhoneNumbers", "EmailAddresses", "Type", "Relations" };
     readonly string unique = Guid.NewGuid().ToString("N").Substring(0, 10);
     // above every id the SO stand-in hands out, and apart from the other tests' keys
@@ -108,12 +107,12 @@ public class ContactJobTests
         TestSetup.Exec("insert into G_CONTAC(CONTID,CUSTID,NAME,PRIVATE,STATUS,Online_Reference) values(@p0,@p0,@p1,0,'UPDATE',@p2)", cid + 1, "Endret " + unique, id.ToString());
 
         TestSetup.Configure("Password", "feil");
-        string before = File.Exists(Log) ? File.ReadAllText(Log) : "";
+        string before = File.Exists(TestSetup.Log) ? File.ReadAllText(TestSetup.Log) : "";
         var sync = new SO_Synchronization();
         sync.Sync_Contac_SO_POS();
         sync.Sync_Contac_POS_SO();
 
-        string after = File.ReadAllText(Log);
+        string after = File.ReadAllText(TestSetup.Log);
         Assert.Contains("Autentisering mislyktes", after.StartsWith(before) ? after.Substring(before.Length) : after);
         Assert.Empty(TestSetup.Query("select 1 from G_CONTAC where Online_Reference=@p0 and CONTID<>@p1", id.ToString(), cid + 1).Rows);
         Assert.Equal(2, TestSetup.Query("select 1 from G_CONTAC where CONTID in (@p0,@p1) and (Online_Reference is null or STATUS='UPDATE')", cid, cid + 1).Rows.Count);

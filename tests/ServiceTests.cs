@@ -9,8 +9,6 @@ using Xunit;
 
 public class ServiceTests
 {
-    const string Log = @"c:\Selronix\Selronix SevenOffice Synchronization\Sync_SevenOffice.txt";
-
     [Fact]
     public void Start_without_connection_string_logs_it_and_starts_no_worker()
     {
@@ -26,7 +24,7 @@ public class ServiceTests
             var service = new SO_Service();
             typeof(SO_Service).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { new string[0] });
 
-            Assert.EndsWith("database innstillinger er ikke satt riktig.", File.ReadAllText(Log).Trim());
+            Assert.EndsWith("database innstillinger er ikke satt riktig.", File.ReadAllText(TestSetup.Log).Trim());
             var worker = (Thread)typeof(SO_Service).GetField("_thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
             Assert.False(worker.IsAlive);
         }

@@ -10,6 +10,9 @@ using Selronix.SevenOffice;
 // direct SQL on the POS database for giving input and reading results.
 static class TestSetup
 {
+    // The service's log, as SO_ErrorHandler writes it.
+    public const string Log = @"c:\Selronix\Selronix SevenOffice Synchronization\Sync_SevenOffice.txt";
+
     public static readonly string ConnectionString = "Data Source=127.0.0.1," + Environment.GetEnvironmentVariable("POS_TEST_PORT") +
         ";Initial Catalog=POS;User Id=sa;Password=x;Max Pool Size=500; Min Pool Size=10";
 

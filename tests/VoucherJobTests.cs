@@ -177,7 +177,7 @@ public class VoucherJobTests
 
     static string Log()
     {
-        using (var f = new FileStream(@"c:\Selronix\Selronix SevenOffice Synchronization\Sync_SevenOffice.txt", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+        using (var f = new FileStream(TestSetup.Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             return new StreamReader(f).ReadToEnd();
     }
 }
