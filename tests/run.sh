@@ -14,7 +14,7 @@ cleanup() { kill "${PIDS[@]}" 2>/dev/null || true; }
 trap cleanup EXIT
 
 export POS_TEST_PORT=$(free_port)
-dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll "$POS_TEST_PORT" "$WORK/pos" "$ROOT/001_Selronix/sql/pos_schema.sql" > "$WORK/sqlserver.log" 2>&1 &
+dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll "$POS_TEST_PORT" "$WORK/pos" "$ROOT/SevenOffice_Sync_Service/sql/pos_schema.sql" > "$WORK/sqlserver.log" 2>&1 &
 PIDS+=($!)
 SO_PORT=$(free_port)
 # The discount matrix is input to the SO stand-in: no call of the code saves one.
