@@ -44,9 +44,7 @@ namespace SevenOffice_Sync_Service
             try
             {
                 // The worker thread runs DoWork, which loops until OnStop aborts it.
-                _thread = new Thread(new System.Threading.ThreadStart(DoWork))
-                {
-                };
+                _thread = new Thread(new System.Threading.ThreadStart(DoWork));
                 sync_obj = new SO_Synchronization();
 
                 // An empty setting counts as unconfigured. Only a non-empty online connection
@@ -103,7 +101,7 @@ namespace SevenOffice_Sync_Service
                     if (_thread.IsAlive)
                     {
                         errhndlr_obj = new SO_ErrorHandler();
-                        errhndlr_obj.MakeEntry("Synkronisering Tjenesten stoppet på : " + string.Format(DateTime.Now.ToString("F")) + "\n");
+                        errhndlr_obj.MakeEntry("Synkronisering Tjenesten stoppet på : " + DateTime.Now.ToString("F") + "\n");
                         if (_timer != null)
                         {
                             _timer.Enabled = false;

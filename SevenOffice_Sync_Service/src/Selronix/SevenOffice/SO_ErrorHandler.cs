@@ -66,7 +66,6 @@ namespace Selronix.SevenOffice
         /// </summary>
         public void MakeEntry_Session_Token(string msg)
         {
-            dirpth = "";
             dirpth = @"C:\Selronix\Selronix SevenOffice Synchronization";
             dirpth = dirpth + "\\Files";
             if (!Directory.Exists(dirpth))
@@ -108,14 +107,12 @@ namespace Selronix.SevenOffice
         /// </summary>
         public string Get_Session_Token()
         {
-            dirpth = "";
             dirpth = @"C:\Selronix\Selronix SevenOffice Synchronization";
             dirpth = dirpth + "\\Files";
             if (!Directory.Exists(dirpth))
             {
                 Directory.CreateDirectory(dirpth);
             }
-            str = "";
             fs = new FileStream(dirpth + "//Session_Token.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite);
             sr = new StreamReader(fs);
             str = sr.ReadLine();

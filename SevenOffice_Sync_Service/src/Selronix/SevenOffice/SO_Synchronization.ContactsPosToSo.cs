@@ -24,9 +24,7 @@ namespace Selronix.SevenOffice
             errhndlr_obj = new Selronix.SevenOffice.SO_ErrorHandler();
             errhndlr_obj.MakeEntry("Henter kontakter....\n");
 
-            dtb_cnt = new System.Data.DataTable();
-            // The empty table created on the line above is replaced right away. The fetch result
-            // alone decides what happens next, including null.
+            // The fetch result alone decides what happens next, including null.
             dtb_cnt = new SO_DataObject().Fetch_Webshop_Contac_Listing(-1);
 
             // A null or empty listing skips authentication and the first pass completely, but the
@@ -72,15 +70,14 @@ namespace Selronix.SevenOffice
                         cmp_search_param = new CompanySearchParameters();
 
                         // The first lookup matches the local CUSTID against the remote ExternalId.
-                        // Only the fields listed in CompanyIds come back, so the returned objects
+                        // Only the fields listed in req_cmp_fields come back, so the returned objects
                         // are partial.
                         cmp_search_param.ExternalId = dr["CUSTID"].ToString();
-                        var CompanyIds = new string[] { "Id", "Name", "ExternalId", "NickName" };
-                        arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
+                        var req_cmp_fields = new string[] { "Id", "Name", "ExternalId", "NickName" };
                         // A timeout of -1 means no timeout: the call waits as long as the service
                         // takes.
                         cmp_service_obj.Timeout = -1;
-                        arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, CompanyIds);
+                        arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, req_cmp_fields);
 
                         // If ExternalId finds nothing, the same CUSTID is tried again as the
                         // remote company id. If CUSTID is not numeric, Convert.ToInt32 throws here
@@ -88,10 +85,9 @@ namespace Selronix.SevenOffice
                         if (arr_cmplist.Length == 0)
                         {
                             System.Threading.Thread.Sleep(500);
-                            arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
                             cmp_search_param = new CompanySearchParameters();
                             cmp_search_param.CompanyId = System.Convert.ToInt32(dr["CUSTID"].ToString());
-                            arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, CompanyIds);
+                            arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, req_cmp_fields);
                         }
 
                         // Still no match after both lookups: a new company is built from the row
@@ -212,7 +208,6 @@ namespace Selronix.SevenOffice
                             arr_cmplist_To_Sync = new SO.Service_Ref_CompanyService.Company[1];
                             arr_cmplist_To_Sync[0] = cmp_obj;
 
-                            arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
                             System.Threading.Thread.Sleep(1000);
                             cmp_service_obj.Timeout = -1;
                             // SaveCompanies returns the saved companies. The first entry's Id is
@@ -220,14 +215,12 @@ namespace Selronix.SevenOffice
                             // If the result is empty, indexing it throws.
                             arr_cmplist = cmp_service_obj.SaveCompanies(arr_cmplist_To_Sync);
 
-                            SO_ContId = 0;
                             SO_ContId = arr_cmplist[0].Id;
 
                             // Contact persons are handled only when the row reports at least one.
                             // The person listing is keyed by the local CONTID.
                             if (System.Convert.ToInt32(dr["Total_Cpers_Count"]) > 0)
                             {
-                                dtb_cnt_per = new System.Data.DataTable();
                                 dtb_cnt_per = new SO_DataObject().Fetch_Webshop_Contac_Person_Listing(System.Convert.ToInt32(dr["CONTID"].ToString().Trim()));
 
                                 // The relation array is sized to the person count. Entries for
@@ -247,17 +240,15 @@ namespace Selronix.SevenOffice
 
                                     foreach (System.Data.DataRow dr_sub in dtb_cnt_per.Rows)
                                     {
-                                        var allPersonItems = new SO.Service_Ref_PersonService.PersonItem[0];
                                         // The local CPERSID is used as the remote person id for
                                         // the lookup. A match means the person is left untouched
                                         // in this pass.
                                         person_search_param.Id = System.Convert.ToInt32(dr_sub["CPERSID"]);
-                                        allPersonItems = new SO.Service_Ref_PersonService.PersonItem[0];
                                         System.Threading.Thread.Sleep(1000);
                                         // The one-second sleep before each lookup spaces out
                                         // requests, so the total delay grows with the number of
                                         // persons.
-                                        allPersonItems = person_service_obj.GetPersonsDetailed(person_search_param);
+                                        var allPersonItems = person_service_obj.GetPersonsDetailed(person_search_param);
                                         
                                         if (allPersonItems.Length == 0)
                                         {
@@ -287,12 +278,12 @@ namespace Selronix.SevenOffice
                                             // written back against the local CPERSID so that later
                                             // runs find the person.
                                             cnt_person_id = person_service_obj.SavePerson(person_item_obj);
-                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), System.Convert.ToInt32(cnt_person_id));
+                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), cnt_person_id);
                                             // The relation links the new person to the company. It
                                             // carries the person's own e-mail and mobile (dr_sub).
                                             relation_obj = new Relation();
                                             relation_obj.CompanyId = SO_ContId;
-                                            relation_obj.ContactId = System.Convert.ToInt32(cnt_person_id);
+                                            relation_obj.ContactId = cnt_person_id;
                                             relation_obj.FirstName = dr_sub["FIRSTNAME"].ToString();
                                             relation_obj.LastName = dr_sub["LASTNAME"].ToString();
 
@@ -357,9 +348,7 @@ namespace Selronix.SevenOffice
                             // fields, is modified and saved back.
                             SO_ContId = arr_cmplist[0].Id;
 
-                            cmp_obj = new SO.Service_Ref_CompanyService.Company();
-                            // The instance created on the line above is discarded. The remote
-                            // object itself is edited and saved.
+                            // The remote object itself is edited and saved.
                             cmp_obj = arr_cmplist[0];
 
                             if (System.Convert.ToBoolean(dr["PRIVATE"]))
@@ -421,14 +410,12 @@ namespace Selronix.SevenOffice
                             arr_cmplist_To_Sync = new SO.Service_Ref_CompanyService.Company[1];
                             arr_cmplist_To_Sync[0] = cmp_obj;
 
-                            arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
                             // The match is saved with only its type, e-mail and phone changed.
                             // Name, addresses and URL are not set in this branch.
                             arr_cmplist = cmp_service_obj.SaveCompanies(arr_cmplist_To_Sync);
 
                             if (System.Convert.ToInt32(dr["Total_Cpers_Count"]) > 0)
                             {
-                                dtb_cnt_per = new System.Data.DataTable();
                                 dtb_cnt_per = new SO_DataObject().Fetch_Webshop_Contac_Person_Listing(System.Convert.ToInt32(dr["CONTID"].ToString().Trim()));
 
                                 arr_contactperson = new SO.Class.ContactPerson[dtb_cnt_per.Rows.Count];
@@ -444,16 +431,14 @@ namespace Selronix.SevenOffice
 
                                     foreach (System.Data.DataRow dr_sub in dtb_cnt_per.Rows)
                                     {
-                                        var allPersonItems = new SO.Service_Ref_PersonService.PersonItem[0];
                                         // This first call runs before the Id is set. On the first
                                         // person it searches with empty parameters, and its result
                                         // is not used.
                                         person_service_obj.GetPersonsDetailed(person_search_param);
                                         person_search_param.Id = System.Convert.ToInt32(dr_sub["CPERSID"]);
-                                        allPersonItems = new SO.Service_Ref_PersonService.PersonItem[0];
                                         // No sleep precedes these lookups in this branch, unlike
                                         // in the create branch.
-                                        allPersonItems = person_service_obj.GetPersonsDetailed(person_search_param);
+                                        var allPersonItems = person_service_obj.GetPersonsDetailed(person_search_param);
                                         if (allPersonItems.Length == 0)
                                         {
                                             person_item_obj = new SO.Service_Ref_PersonService.PersonItem();
@@ -478,10 +463,10 @@ namespace Selronix.SevenOffice
                                             person_item_obj.PhoneNumbers = arr_pers_phnumber_obj;
 
                                             cnt_person_id = person_service_obj.SavePerson(person_item_obj);
-                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), System.Convert.ToInt32(cnt_person_id));
+                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), cnt_person_id);
                                             relation_obj = new Relation();
                                             relation_obj.CompanyId = SO_ContId;
-                                            relation_obj.ContactId = System.Convert.ToInt32(cnt_person_id);
+                                            relation_obj.ContactId = cnt_person_id;
                                             relation_obj.FirstName = dr_sub["FIRSTNAME"].ToString();
                                             relation_obj.LastName = dr_sub["LASTNAME"].ToString();
 
@@ -529,7 +514,6 @@ namespace Selronix.SevenOffice
             errhndlr_obj = new Selronix.SevenOffice.SO_ErrorHandler();
             errhndlr_obj.MakeEntry("Sjekke kontakt for å bli oppdatert\n");
 
-            dtb_cnt = new System.Data.DataTable();
             // Second pass: contacts flagged as changed locally. Only companies that already exist
             // remotely are updated.
             dtb_cnt = new SO_DataObject().Fetch_Webshop_Contac_Listing_To_Be_Updated();
@@ -565,20 +549,18 @@ namespace Selronix.SevenOffice
                         cmp_search_param = new CompanySearchParameters();
 
                         cmp_search_param.ExternalId = dr["CUSTID"].ToString();
-                        var CompanyIds = new string[] { "Id", "Name", "ExternalId", "NickName" };
-                        arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
+                        var req_cmp_fields = new string[] { "Id", "Name", "ExternalId", "NickName" };
                         // Half-second pauses space out both lookups. The lookup order matches the
                         // first pass: ExternalId first, then the numeric company id.
                         System.Threading.Thread.Sleep(500);
-                        arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, CompanyIds);
+                        arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, req_cmp_fields);
 
                         if (arr_cmplist.Length == 0)
                         {
                             System.Threading.Thread.Sleep(500);
-                            arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
                             cmp_search_param = new CompanySearchParameters();
                             cmp_search_param.CompanyId = System.Convert.ToInt32(dr["CUSTID"].ToString());
-                            arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, CompanyIds);
+                            arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, req_cmp_fields);
                         }
 
                         // ACT_ID identifies the local activity record. It is marked as handled
@@ -689,19 +671,16 @@ namespace Selronix.SevenOffice
                             arr_cmplist_To_Sync = new SO.Service_Ref_CompanyService.Company[1];
                             arr_cmplist_To_Sync[0] = cmp_obj;
 
-                            arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
                             // Unlike the first pass, this save has no sleep before it and no
                             // timeout override.
                             arr_cmplist = cmp_service_obj.SaveCompanies(arr_cmplist_To_Sync);
 
-                            SO_ContId = 0;
                             // The id returned by the save, not the looked-up id, is used for
                             // persons and relations.
                             SO_ContId = arr_cmplist[0].Id;
 
                             if (System.Convert.ToInt32(dr["Total_Cpers_Count"]) > 0)
                             {
-                                dtb_cnt_per = new System.Data.DataTable();
                                 dtb_cnt_per = new SO_DataObject().Fetch_Webshop_Contac_Person_Listing(System.Convert.ToInt32(dr["CONTID"].ToString().Trim()));
 
                                 arr_contactperson = new SO.Class.ContactPerson[dtb_cnt_per.Rows.Count];
@@ -717,14 +696,11 @@ namespace Selronix.SevenOffice
 
                                     foreach (System.Data.DataRow dr_sub in dtb_cnt_per.Rows)
                                     {
-                                        SO.Service_Ref_PersonService.PersonItem[] allPersonItems = new SO.Service_Ref_PersonService.PersonItem[0];
-
                                         person_search_param.Id = System.Convert.ToInt32(dr_sub["CPERSID"]);
-                                        allPersonItems = new SO.Service_Ref_PersonService.PersonItem[0];
                                         // This pass uses GetPersons rather than
                                         // GetPersonsDetailed. A match here leads to an update
                                         // instead of a skip.
-                                        allPersonItems = person_service_obj.GetPersons(person_search_param);
+                                        SO.Service_Ref_PersonService.PersonItem[] allPersonItems = person_service_obj.GetPersons(person_search_param);
 
                                         if (allPersonItems.Length == 0)
                                         {
@@ -752,10 +728,10 @@ namespace Selronix.SevenOffice
                                             person_item_obj.PhoneNumbers = arr_pers_phnumber_obj;
 
                                             cnt_person_id = person_service_obj.SavePerson(person_item_obj);
-                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), System.Convert.ToInt32(cnt_person_id));
+                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), cnt_person_id);
                                             relation_obj = new Relation();
                                             relation_obj.CompanyId = SO_ContId;
-                                            relation_obj.ContactId = System.Convert.ToInt32(cnt_person_id);
+                                            relation_obj.ContactId = cnt_person_id;
                                             relation_obj.FirstName = dr_sub["FIRSTNAME"].ToString();
                                             relation_obj.LastName = dr_sub["LASTNAME"].ToString();
 
@@ -814,10 +790,10 @@ namespace Selronix.SevenOffice
                                             // The id that SavePerson returns is written back in
                                             // both cases, so the local link stays current even for
                                             // existing persons.
-                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), System.Convert.ToInt32(cnt_person_id));
+                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(System.Convert.ToInt32(dr_sub["CPERSID"].ToString()), cnt_person_id);
                                             relation_obj = new Relation();
                                             relation_obj.CompanyId = SO_ContId;
-                                            relation_obj.ContactId = System.Convert.ToInt32(cnt_person_id);
+                                            relation_obj.ContactId = cnt_person_id;
                                             relation_obj.FirstName = dr_sub["FIRSTNAME"].ToString();
 
                                             relation_obj.LastName = dr_sub["LASTNAME"].ToString();

@@ -47,7 +47,6 @@ namespace Selronix.SevenOffice
 
             errhndlr_obj = new SO_ErrorHandler();
             errhndlr_obj.MakeEntry("Henter ordrer fra POS...." + "\n");
-            dtb_ord = new DataTable();
             dtb_ord = new SO_DataObject().Fetch_POS_Order_Listing_To_Be_Updated();
             // With nothing to sync, authentication is skipped and only the closing message is
             // logged.
@@ -116,7 +115,6 @@ namespace Selronix.SevenOffice
                                     // ORDERID must be numeric. Convert.ToInt32 throws otherwise
                                     // and ends the run through the outer catch.
                                     invoice_search_param.OrderIds = new int[] { Convert.ToInt32(row_ord["ORDERID"].ToString()) };
-                                    arr_invoicelist = new InvoiceOrder[0];
                                     Thread.Sleep(1000);
                                     // A timeout of -1 lets the search wait without limit.
                                     invoice_service_obj.Timeout = -1;
@@ -127,7 +125,6 @@ namespace Selronix.SevenOffice
                                     // that order.
                                     arr_invoicelist = Array.FindAll(arr_invoicelist, x => x.OrderId == Convert.ToInt32(row_ord["ORDERID"].ToString()));
 
-                                    dtb_cnt = new DataTable();
                                     // The contact rows for CONTID drive the customer lookup or
                                     // creation. With several rows, the last one processed sets
                                     // SO_ContId; with none, no customer is sent.
@@ -143,7 +140,6 @@ namespace Selronix.SevenOffice
 
                                         cmp_search_param.ExternalId = row["CUSTID"].ToString();
                                         string[] returnproperties = { "Id", "Name", "ExternalId" , "NickName" };
-                                        arr_cmplist = new Company[0];
 
                                         Thread.Sleep(500);
                                         arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, returnproperties);                                        
@@ -156,7 +152,6 @@ namespace Selronix.SevenOffice
                                         {
                                             Thread.Sleep(500);
                                             //Bareg Contactt id gitt i CUSTID ikke den som er gitt i Nickname
-                                            arr_cmplist = new Company[0];
                                             cmp_search_param = new CompanySearchParameters();
                                             cmp_search_param.CompanyId = Convert.ToInt32(row["CUSTID"].ToString());
                                             arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, returnproperties);
@@ -263,7 +258,6 @@ namespace Selronix.SevenOffice
 
                                             arr_cmplist_To_Sync = new Company[1];
                                             arr_cmplist_To_Sync[0] = cmp_obj;
-                                            arr_cmplist = new Company[0];
                                             Thread.Sleep(1000);
                                             // SaveCompanies is sent a one-element array. The id of
                                             // the first returned company is taken as the customer
@@ -271,7 +265,6 @@ namespace Selronix.SevenOffice
                                             // empty result throws here and is caught by the outer
                                             // catch, which stops the remaining orders.
                                             arr_cmplist = cmp_service_obj.SaveCompanies(arr_cmplist_To_Sync);
-                                            SO_ContId = 0;
                                             SO_ContId = arr_cmplist[0].Id;
 
                                             // Contact persons are handled only for a newly created
@@ -284,7 +277,6 @@ namespace Selronix.SevenOffice
                                             {
 
                                                 //2.0 Add contact person to company
-                                                dtb_cnt_per = new DataTable();
                                                 dtb_cnt_per = new SO_DataObject().Fetch_Webshop_Contac_Person_Listing(Convert.ToInt32(row["CONTID"].ToString().Trim()));
                                                 // Both arrays are sized to the number of person
                                                 // rows. A slot is filled only for a person that is
@@ -339,12 +331,12 @@ namespace Selronix.SevenOffice
                                                             // against the local contact person. It is also used
                                                             // as ContactId in the relation built below.
                                                             cnt_person_id = person_service_obj.SavePerson(person_item_obj);
-                                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(Convert.ToInt32(row_cnt_per["CPERSID"].ToString()), Convert.ToInt32(cnt_person_id));
+                                                            new SO_DataObject().Update_Contac_Person_Pk_Id_Conditional_On_SO_Id(Convert.ToInt32(row_cnt_per["CPERSID"].ToString()), cnt_person_id);
 
                                                             //Realationsship
                                                             relation_obj = new Relation();
                                                             relation_obj.CompanyId = SO_ContId;
-                                                            relation_obj.ContactId = Convert.ToInt32(cnt_person_id);
+                                                            relation_obj.ContactId = cnt_person_id;
                                                             relation_obj.FirstName = row_cnt_per["FIRSTNAME"].ToString();
                                                             relation_obj.LastName = row_cnt_per["LASTNAME"].ToString();
                                                             emladrs_obj = new EmailAddresses();
@@ -411,10 +403,8 @@ namespace Selronix.SevenOffice
                                 if (arr_invoicelist.Length != 0)
                                 {
                                      //UPDATE EXISTING
-                                    invoice_obj = new InvoiceOrder();
-                                    // This replaces the freshly constructed object. Only OrderId
-                                    // and InvoiceId were requested in the search, so every other
-                                    // field sent back comes from the assignments below.
+                                    // Only OrderId and InvoiceId were requested in the search, so
+                                    // every other field sent back comes from the assignments below.
                                     invoice_obj = arr_invoicelist[0];
 
                                     invoice_obj.CustomerId = SO_ContId;                                                                                              
@@ -466,10 +456,8 @@ namespace Selronix.SevenOffice
                                     // same order as the lines.
                                     arr_invoice_row_list = new InvoiceRow[(dtb_ord_list.Rows.Count)];
 
-                                    decimal order_vatAmt = new decimal();
-                                    order_vatAmt = 0;
-                                    decimal order_totalIncVAT = new decimal();
-                                    order_totalIncVAT = 0;
+                                    decimal order_vatAmt = 0;
+                                    decimal order_totalIncVAT = 0;
                                     int so_prodid = 0;
 
                                     if (dtb_ord_list.Rows.Count !=0)
@@ -494,7 +482,6 @@ namespace Selronix.SevenOffice
                                                     product_service_obj.CookieContainer = _CookieContainer;
                                                     product_search_param = new ProductSearchParameters();
                                                     product_search_param.No = dtb_ord_list.Rows[_i]["PRODID"].ToString().Trim();
-                                                    arr_productlist = new Product[0];
                                                     Thread.Sleep(1000);
                                                     arr_productlist = product_service_obj.GetProducts(product_search_param, new string[] { "Id" , "No" , "Name" });
                                                     
@@ -510,7 +497,6 @@ namespace Selronix.SevenOffice
                                                     if (arr_productlist.Length == 0)
                                                     {
 
-                                                        dtb_prd = new DataTable();
                                                         dtb_prd = new SO_DataObject().Fetch_Webshop_Product_Listing_On_ProdId(dtb_ord_list.Rows[_i]["PRODID"].ToString());
 
                                                         foreach (DataRow row in dtb_prd.Rows)
@@ -544,12 +530,10 @@ namespace Selronix.SevenOffice
                                                             product_obj.EAN1 = Convert.IsDBNull(row["EANCODE"].ToString()) ? string.Empty : row["EANCODE"].ToString().Trim();
                                                             product_obj.StatusId = 1;
 
-                                                            websiteid = 0;
                                                             // The website id selects which product description
                                                             // set is checked below.
                                                             websiteid = new SO_DataObject().Get_WebsiteId();
 
-                                                            dtb = new DataTable();
                                                             dtb = new SO_DataObject().Fetch_Product_Description(Convert.ToInt32(row["PK_PRODID"].ToString().Trim()), websiteid);
 
                                                             // Web descriptions are copied from the description
@@ -571,7 +555,6 @@ namespace Selronix.SevenOffice
                                                             product_service_obj.CookieContainer = _CookieContainer;
 
                                                             returnproperties = new string[] { "Id", "No", "Name", "ParentId" };
-                                                            arr_categorylist = new Category[0];
 
                                                             // The full category list is fetched for every
                                                             // product created, after a five-second pause.
@@ -619,13 +602,12 @@ namespace Selronix.SevenOffice
                                                                 int Check_ProductGroup = new SO_DataObject().Check_ProductGroup_Conditional_On_ProductgroupName(group_name);
                                                                 if (Check_ProductGroup <= 0)
                                                                 {
-                                                                    int SO_Categiry_ID = 0;
                                                                     // The random number is a temporary local key. It
                                                                     // lets Update_Product_Group find the row inserted
                                                                     // just before and replace it with the id and parent
                                                                     // id the service returns.
                                                                     Random random = new Random();
-                                                                    SO_Categiry_ID = random.Next();
+                                                                    int SO_Categiry_ID = random.Next();
                                                                     Thread.Sleep(500);
                                                                     new SO_DataObject().Insert_Product_Group_Entry("Standard" , SO_Categiry_ID , 0);
 
@@ -634,7 +616,6 @@ namespace Selronix.SevenOffice
                                                                     category_obj_tmp.Name = "Standard";
                                                                     arr_categorylist_to_sync = new Category[1];
                                                                     arr_categorylist_to_sync[0] = category_obj_tmp;
-                                                                    arr_categorylist_new = new Category[0];
                                                                     // The first returned category is assumed to be the
                                                                     // one just saved. An empty result throws and ends
                                                                     // the run through the outer catch.
@@ -661,7 +642,6 @@ namespace Selronix.SevenOffice
                                                             arr_productlist_To_Sync[_count] = product_obj;
                                                             _count = _count + 1;
 
-                                                            arr_productlist = new Product[0];
                                                             // Null slots are dropped so that only the product
                                                             // built in this pass is sent.
                                                             arr_productlist_To_Sync = Array.FindAll<Product>(arr_productlist_To_Sync, x => x != null);
@@ -829,10 +809,8 @@ namespace Selronix.SevenOffice
                                     arr_invoice_row_list = new InvoiceRow[(dtb_ord_list.Rows.Count)];
 
                                 
-                                decimal order_vatAmt = new decimal();
-                                order_vatAmt = 0;
-                                decimal order_totalIncVAT = new decimal();
-                                order_totalIncVAT = 0;
+                                decimal order_vatAmt = 0;
+                                decimal order_totalIncVAT = 0;
                                 int so_prodid = 0;
 
                                 if (dtb_ord_list.Rows.Count != 0)
@@ -858,7 +836,6 @@ namespace Selronix.SevenOffice
                                         product_service_obj.CookieContainer = _CookieContainer;
                                         product_search_param = new ProductSearchParameters();
                                         product_search_param.No = dtb_ord_list.Rows[_i]["PRODID"].ToString().Trim();
-                                        arr_productlist = new Product[0];
                                         Thread.Sleep(1000);
                                         arr_productlist = product_service_obj.GetProducts(product_search_param, new string[] { "Id", "No", "Name" });
 
@@ -873,7 +850,6 @@ namespace Selronix.SevenOffice
                                         if (arr_productlist.Length == 0)
                                         {
 
-                                            dtb_prd = new DataTable();
                                             dtb_prd = new SO_DataObject().Fetch_Webshop_Product_Listing_On_ProdId(dtb_ord_list.Rows[_i]["PRODID"].ToString());
 
                                             foreach (DataRow row in dtb_prd.Rows)
@@ -901,9 +877,7 @@ namespace Selronix.SevenOffice
                                                 product_obj.EAN1 = Convert.IsDBNull(row["EANCODE"].ToString()) ? string.Empty : row["EANCODE"].ToString().Trim();
 
                                                 product_obj.StatusId = 1;
-                                                websiteid = 0;
                                                 websiteid = new SO_DataObject().Get_WebsiteId();
-                                                dtb = new DataTable();
                                                 dtb = new SO_DataObject().Fetch_Product_Description(Convert.ToInt32(row["PK_PRODID"].ToString().Trim()), websiteid);
                                                 if (dtb.Rows.Count == 0)
                                                 {
@@ -921,7 +895,6 @@ namespace Selronix.SevenOffice
                                                 product_service_obj.CookieContainer = _CookieContainer;
 
                                                 returnproperties = new string[] { "Id", "No", "Name" , "ParentId" };
-                                                arr_categorylist = new Category[0];
 
                                                 Thread.Sleep(5000);
                                                 arr_categorylist = product_service_obj.GetCategories(returnproperties);
@@ -961,11 +934,10 @@ namespace Selronix.SevenOffice
                                                     int Check_ProductGroup = new SO_DataObject().Check_ProductGroup_Conditional_On_ProductgroupName(group_name);
                                                     if (Check_ProductGroup <= 0)
                                                     {
-                                                        int SO_Categiry_ID = 0;
                                                         Random random = new Random();
                                                         // The random number only links the local insert to
                                                         // the update that stores the remote category id.
-                                                        SO_Categiry_ID = random.Next();
+                                                        int SO_Categiry_ID = random.Next();
                                                         Thread.Sleep(500);
                                                         new SO_DataObject().Insert_Product_Group_Entry("Standard" , SO_Categiry_ID , 0);
 
@@ -973,7 +945,6 @@ namespace Selronix.SevenOffice
                                                         category_obj_tmp.Name = "Standard";
                                                         arr_categorylist_to_sync = new Category[1];
                                                         arr_categorylist_to_sync[0] = category_obj_tmp;
-                                                        arr_categorylist_new = new Category[0];
                                                         arr_categorylist_new = product_service_obj.SaveCategories(arr_categorylist_to_sync);
                                                         new SO_DataObject().Update_Product_Group(arr_categorylist_new[0].Id, arr_categorylist_new[0].ParentId, SO_Categiry_ID);
                                                         product_obj.CategoryId = arr_categorylist_new[0].Id;
@@ -999,7 +970,6 @@ namespace Selronix.SevenOffice
                                                 arr_productlist_To_Sync[_count] = product_obj;
                                                     _count = _count + 1;
 
-                                                arr_productlist = new Product[0];
                                                 arr_productlist_To_Sync = Array.FindAll<Product>(arr_productlist_To_Sync, x => x != null);
 
                                                 Thread.Sleep(1000);

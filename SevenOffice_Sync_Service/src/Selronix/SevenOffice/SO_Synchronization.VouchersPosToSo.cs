@@ -24,7 +24,7 @@ namespace Selronix.SevenOffice
             // time.
             System.Threading.Thread.Sleep(1000);
             errhndlr_obj = new SO_ErrorHandler();
-            errhndlr_obj.MakeEntry("Synkroniserer kupong fra  POS til Seven Office: " + string.Format(DateTime.Now.ToString("F")) + "\n");
+            errhndlr_obj.MakeEntry("Synkroniserer kupong fra  POS til Seven Office: " + DateTime.Now.ToString("F") + "\n");
             // Both column checks run before any voucher query, so the queries below can rely on
             // the default-settings and order-payment columns being present.
             new SO_DataObject().Check_Column_For_POS_Default_Settings();
@@ -64,8 +64,7 @@ namespace Selronix.SevenOffice
             CC_Fee_Type = new SO_DataObject().Get_Credit_Cost_Type();
 
             /* Start Checking For Voucher */
-            DataTable Vouchers_Listing = new DataTable();
-            Vouchers_Listing = new SO_DataObject().Fetch_Voucher_Listing();
+            DataTable Vouchers_Listing = new SO_DataObject().Fetch_Voucher_Listing();
             // With no vouchers the method returns before it authenticates, so an idle run makes no
             // call to 24SevenOffice.
             if (Vouchers_Listing == null || Vouchers_Listing.Rows.Count == 0)
@@ -86,7 +85,7 @@ namespace Selronix.SevenOffice
                 if (!blnres)
                 {
                     errhndlr_obj = new SO_ErrorHandler();
-                    errhndlr_obj.MakeEntry("Feil ved å opprette økt token.Gjør sjekk seven office-innstillingene" + string.Format(DateTime.Now.ToString("F")) + "\n");
+                    errhndlr_obj.MakeEntry("Feil ved å opprette økt token.Gjør sjekk seven office-innstillingene" + DateTime.Now.ToString("F") + "\n");
                     // A failed login is logged and the method still returns true. All vouchers
                     // stay unposted and are picked up again on the next run.
                     return true;
@@ -109,7 +108,6 @@ namespace Selronix.SevenOffice
                     Voucher_Text = "POS Kupong" + dr_vouchers_Listing["VoucherId"].ToString().Trim();
                     #endregion
 
-                    dtb_ord = new DataTable();
                     dtb_ord = new SO_DataObject().Fetch_POS_Order_Listing_for_Voucher(Convert.ToInt32(dr_vouchers_Listing["VoucherId"].ToString().Trim()));
                     if (dtb_ord.Rows.Count == 0)
                     {
@@ -127,8 +125,7 @@ namespace Selronix.SevenOffice
                         {
                             if (dtb_ord.Rows[i_ord]["Online_Reference"].ToString().Trim() == "")
                             {
-                                int lnkId = 0;
-                                lnkId = Convert.ToInt32(dtb_ord.Rows[i_ord]["LINKID"].ToString().Trim());
+                                int lnkId = Convert.ToInt32(dtb_ord.Rows[i_ord]["LINKID"].ToString().Trim());
                                 if (new SO_DataObject().Get_Online_Reference_From_G_Order(lnkId) == "")
                                 {
                                     blnres = false;
@@ -147,7 +144,6 @@ namespace Selronix.SevenOffice
                         // fetched. It is then set to now and restored from Dato again before any
                         // entry uses it.
                         journal_date = Convert.ToDateTime(dr_vouchers_Listing["Dato"].ToString().Trim());
-                        transno = 0;
                         transno = Get_SO_Voucher_Transaction_No();
                         journal_date = DateTime.Now;
                         DataTable Status_Types;
@@ -161,7 +157,6 @@ namespace Selronix.SevenOffice
                         int iCONTID = 0;
                         int Voucher_Id = 0;
                         rec_amount = 0;
-                        Status_Types = new DataTable();
                         // The status types present on the voucher decide which of the posting
                         // blocks below run. If there are none, nothing is posted for this voucher
                         // and it is not marked as settled.
@@ -203,7 +198,6 @@ namespace Selronix.SevenOffice
                                 int cc_fee_AccNo = Convert.ToInt32(new SO_DataObject().POS_Journal_Account_Setting_Details(19));
                                 if (Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()) == 0)
                                 {
-                                    Vch_Lnk_Details = new DataTable();
                                     Vch_Lnk_Details = new SO_DataObject().Fetch_Orders_LinkId_For_Voucher_Conditional_StatusType(Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()), Convert.ToInt32(dr_vouchers_Listing["VoucherId"].ToString().Trim()), DepartmentId);
                                     if (Vch_Lnk_Details.Rows.Count > 0)
                                     {
@@ -211,7 +205,6 @@ namespace Selronix.SevenOffice
                                         for (int i_ord_lnk = 0; i_ord_lnk < Vch_Lnk_Details.Rows.Count; i_ord_lnk++)
                                         {
                                             iLINKID = Convert.ToInt32(Vch_Lnk_Details.Rows[i_ord_lnk]["linkid"].ToString());
-                                            Vch_Ord_Det = new DataTable();
                                             Vch_Ord_Det = new SO_DataObject().Fetch_Orders_Listing_Voucher_Conditional_Linkid(iLINKID);
                                             if (Vch_Ord_Det.Rows.Count > 0)
                                             {
@@ -229,7 +222,6 @@ namespace Selronix.SevenOffice
                                                 cmp_search_param = new CompanySearchParameters();
                                                 cmp_search_param.CompanyId = Convert.ToInt32(Vch_Ord_Det.Rows[0]["Contac_Online_Reference"].ToString());
                                                 string[] req_cmp_fields = new string[2] { "Id", "Name" };
-                                                arr_cmplist = new Company[0];
                                                 // A timeout of -1 is Timeout.Infinite, so a stalled
                                                 // company lookup blocks this run with no time limit.
                                                 cmp_service_obj.Timeout = -1;
@@ -240,7 +232,7 @@ namespace Selronix.SevenOffice
                                                 if (arr_cmplist.Length == 0)
                                                 {
                                                     errhndlr_obj = new SO_ErrorHandler();
-                                                    errhndlr_obj.MakeEntry("Vennligst sjekk kontakten for kupongen" + string.Format(DateTime.Now.ToString("F")) + "\n");
+                                                    errhndlr_obj.MakeEntry("Vennligst sjekk kontakten for kupongen" + DateTime.Now.ToString("F") + "\n");
                                                     goto Next_Voucher;
                                                 }
 
@@ -323,7 +315,6 @@ namespace Selronix.SevenOffice
                                             // card's own account, and no fee line is made.
                                             if (CC_Fee_Type == 0)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -361,7 +352,6 @@ namespace Selronix.SevenOffice
                                             // 10.00 fee line.
                                             if (CC_Fee_Type == 1)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -411,7 +401,6 @@ namespace Selronix.SevenOffice
                                             // the fee account.
                                             if (CC_Fee_Type == 2)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -528,7 +517,6 @@ namespace Selronix.SevenOffice
                                     // department 0.
                                     DepartmentId = 1;
                                     rec_amount = 0;
-                                    Vch_Lnk_Details = new DataTable();
                                     Vch_Lnk_Details = new SO_DataObject().Fetch_Orders_LinkId_For_Voucher_Conditional_StatusType(Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()), Convert.ToInt32(dr_vouchers_Listing["VoucherId"].ToString().Trim()), DepartmentId);
                                     if (Vch_Lnk_Details.Rows.Count > 0)
                                     {
@@ -536,7 +524,6 @@ namespace Selronix.SevenOffice
                                         for (int i_ord_lnk = 0; i_ord_lnk < Vch_Lnk_Details.Rows.Count; i_ord_lnk++)
                                         {
                                             iLINKID = Convert.ToInt32(Vch_Lnk_Details.Rows[i_ord_lnk]["linkid"].ToString());
-                                            Vch_Ord_Det = new DataTable();
                                             Vch_Ord_Det = new SO_DataObject().Fetch_Orders_Listing_Voucher_Conditional_Linkid(iLINKID);
                                             if (Vch_Ord_Det.Rows.Count > 0)
                                             {
@@ -551,13 +538,12 @@ namespace Selronix.SevenOffice
                                                 cmp_search_param = new CompanySearchParameters();
                                                 cmp_search_param.CompanyId = Convert.ToInt32(Vch_Ord_Det.Rows[0]["Contac_Online_Reference"].ToString());
                                                 string[] req_cmp_fields = new string[2] { "Id", "Name" };
-                                                arr_cmplist = new Company[0];
                                                 cmp_service_obj.Timeout = -1;
                                                 arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, req_cmp_fields);
                                                 if (arr_cmplist.Length == 0)
                                                 {
                                                     errhndlr_obj = new SO_ErrorHandler();
-                                                    errhndlr_obj.MakeEntry("Vennligst sjekk kontakten for kupongen" + string.Format(DateTime.Now.ToString("F")) + "\n");
+                                                    errhndlr_obj.MakeEntry("Vennligst sjekk kontakten for kupongen" + DateTime.Now.ToString("F") + "\n");
                                                     goto Next_Voucher;
                                                 }
 
@@ -612,7 +598,6 @@ namespace Selronix.SevenOffice
                                             #region Credit Card
                                             if (CC_Fee_Type == 0)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -640,7 +625,6 @@ namespace Selronix.SevenOffice
                                             #region Credit Card Fee Net
                                             if (CC_Fee_Type == 1)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -682,7 +666,6 @@ namespace Selronix.SevenOffice
                                             #region Credit Card Fee Gross
                                             if (CC_Fee_Type == 2)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -791,7 +774,6 @@ namespace Selronix.SevenOffice
                                 }
                                 else if (Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()) == 2)
                                 {
-                                    dtb_ord_det_PMA = new DataTable();
                                     dtb_ord_det_PMA = new SO_DataObject().Fetch_Orders_Payment_For_Voucher_Conditional_StatusType(Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()), Voucher_Id);
                                     if (dtb_ord_det_PMA.Rows.Count > 0)
                                     {
@@ -814,8 +796,7 @@ namespace Selronix.SevenOffice
                                                 _ent.Comment = Acco15_Name + Voucher_Text;
                                                 entries[++Cnt_1] = _ent;
                                             }
-                                            double ttlamount = 0;
-                                            ttlamount = TotalAmount;
+                                            double ttlamount = TotalAmount;
                                             Cash = Convert.ToDouble(dtb_ord_det_PMA.Rows[i_ord_det]["cash"]);
                                             // Because the total includes cash, this difference
                                             // always equals the row's salesamount.
@@ -860,7 +841,6 @@ namespace Selronix.SevenOffice
                                     rebate_AccNo = 0;
                                     cc_fee_AccNo = 0;
                                     DepartmentId = 1;
-                                    Vch_Lnk_Details = new DataTable();
                                     Vch_Lnk_Details = new SO_DataObject().Fetch_Orders_LinkId_For_Voucher_Conditional_StatusType(Convert.ToInt32(Status_Types.Rows[i_ST_Types]["statustype"].ToString()), Convert.ToInt32(dr_vouchers_Listing["VoucherId"].ToString().Trim()), DepartmentId);
                                     if (Vch_Lnk_Details.Rows.Count > 0)
                                     {
@@ -868,7 +848,6 @@ namespace Selronix.SevenOffice
                                         for (int i_ord_lnk = 0; i_ord_lnk < Vch_Lnk_Details.Rows.Count; i_ord_lnk++)
                                         {
                                             iLINKID = Convert.ToInt32(Vch_Lnk_Details.Rows[i_ord_lnk]["linkid"].ToString());
-                                            Vch_Ord_Det = new DataTable();
                                             Vch_Ord_Det = new SO_DataObject().Fetch_Orders_Listing_Voucher_Conditional_Linkid(iLINKID);
                                             if (Vch_Ord_Det.Rows.Count > 0)
                                             {
@@ -883,13 +862,12 @@ namespace Selronix.SevenOffice
                                                 cmp_search_param = new CompanySearchParameters();
                                                 cmp_search_param.CompanyId = Convert.ToInt32(Vch_Ord_Det.Rows[0]["Contac_Online_Reference"].ToString());
                                                 string[] req_cmp_fields = new string[2] { "Id", "Name" };
-                                                arr_cmplist = new Company[0];
                                                 cmp_service_obj.Timeout = -1;
                                                 arr_cmplist = cmp_service_obj.GetCompanies(cmp_search_param, req_cmp_fields);
                                                 if (arr_cmplist.Length == 0)
                                                 {
                                                     errhndlr_obj = new SO_ErrorHandler();
-                                                    errhndlr_obj.MakeEntry("Vennligst sjekk kontakten for kupongen" + string.Format(DateTime.Now.ToString("F")) + "\n");
+                                                    errhndlr_obj.MakeEntry("Vennligst sjekk kontakten for kupongen" + DateTime.Now.ToString("F") + "\n");
                                                     goto Next_Voucher;
                                                 }
 
@@ -942,7 +920,6 @@ namespace Selronix.SevenOffice
                                             #region Credit Card
                                             if (CC_Fee_Type == 0)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -970,7 +947,6 @@ namespace Selronix.SevenOffice
                                             #region Credit Card Fee Net
                                             if (CC_Fee_Type == 1)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -1012,7 +988,6 @@ namespace Selronix.SevenOffice
                                             #region Credit Card Fee Gross
                                             if (CC_Fee_Type == 2)
                                             {
-                                                Card_Details = new DataTable();
                                                 Card_Details = new SO_DataObject().Fetch_Voucher_Each_Credit_Card_Amount_Details(Voucher_Id, Convert.ToInt32(Status_Types.Rows[i_ST_Types]["StatusType"].ToString()), DepartmentId);
                                                 for (int i_CCard = 0; i_CCard < Card_Details.Rows.Count; i_CCard++)
                                                 {
@@ -1187,16 +1162,15 @@ namespace Selronix.SevenOffice
                                         exec_stat = new SO_DataObject().Update_Order_Online_Voucher(Voucher_Id, transno.ToString());
 
                                         /*  updating closed invoices in POS */
-                                        dtb_inv_list_tobe_closed = new DataTable();
                                         // The invoice numbers of the orders on the voucher (found
                                         // through their link ids) are passed to Close_Invoice in one
                                         // call. An empty list skips the call.
                                         dtb_inv_list_tobe_closed = new SO_DataObject().Fetch_LinkIds_Vouchers(Voucher_Id);
                                         if (dtb_inv_list_tobe_closed.Rows.Count != 0)
                                         {
-                                            string[] lnkIds = dtb_inv_list_tobe_closed.AsEnumerable().SelectMany(r => new SO_DataObject().Fetch_Orders_Listing_Voucher_Conditional_Linkid(Convert.ToInt32(r["linkid"] as int?)).AsEnumerable()).Select(o => o["INVOICEID"].ToString()).ToArray();
-                                            if (lnkIds.Length != 0)
-                                                Close_Invoice(lnkIds);
+                                            string[] invoiceIds = dtb_inv_list_tobe_closed.AsEnumerable().SelectMany(r => new SO_DataObject().Fetch_Orders_Listing_Voucher_Conditional_Linkid(Convert.ToInt32(r["linkid"] as int?)).AsEnumerable()).Select(o => o["INVOICEID"].ToString()).ToArray();
+                                            if (invoiceIds.Length != 0)
+                                                Close_Invoice(invoiceIds);
                                         }
                                         break;
                                     // DataAlreadySaved marks the activity done but does not update

@@ -181,7 +181,6 @@ namespace Selronix.SevenOffice
                 string[] outfileds = {"Id", "OrganizationNumber", "Name", "FirstName", "ExternalId", "NickName", 
                                          "Addresses", "PhoneNumbers", "EmailAddresses", "Url", "Country", "Type", "Status", "Relations"};
 
-                arr_cmplist = new SO.Service_Ref_CompanyService.Company[0];
                 try
                 {
                     System.Threading.Thread.Sleep(1000);
@@ -217,11 +216,10 @@ namespace Selronix.SevenOffice
                             errhndlr_obj = new SO_ErrorHandler();
                             errhndlr_obj.MakeEntry("Synkroniserer kontakt Id: " + item_cmpobj.Id + "   kontakt navn:" + item_cmpobj.Name + "\n");
 
-                            int pcontid = 0;
                             // 0 means no local match by Seven Office Id, and only then is
                             // ExternalId tried. pcontid <= 0 after both lookups leads to an
                             // insert.
-                            pcontid =  new SO_DataObject().Check_Contac_On_SO_ContacId(item_cmpobj.Id.ToString());
+                            int pcontid =  new SO_DataObject().Check_Contac_On_SO_ContacId(item_cmpobj.Id.ToString());
                             if (pcontid == 0)
                             {
                                 if (item_cmpobj.ExternalId != "")
@@ -344,14 +342,13 @@ namespace Selronix.SevenOffice
                             }
                             else
                             {
-                                arr_relation = new SO.Service_Ref_CompanyService.Relation[0];
                                 arr_relation = item_cmpobj.Relations;
                                 // The array is sized to the relation count, but a slot is filled
                                 // only when the person lookup returns a row. It is cut to the
                                 // filled slots after the loop.
                                 arr_contactperson = new ContactPerson[arr_relation.Length];
                                 int cperid = 0;
-                                int selinumber = 0;
+                                int person_count = 0;
                                 foreach (var item_relobj in arr_relation)
                                 {
                                     cperid = item_relobj.ContactId;
@@ -365,13 +362,12 @@ namespace Selronix.SevenOffice
                                     person_search_param = new SO.Service_Ref_PersonService.PersonSearchParameters();
                                     person_search_param.Id = cperid;
 
-                                    SO.Service_Ref_PersonService.PersonItem[] arr_prp = new SO.Service_Ref_PersonService.PersonItem[0];
-                                    arr_prp = person_service_obj.GetPersonsDetailed(person_search_param);
+                                    SO.Service_Ref_PersonService.PersonItem[] arr_prp = person_service_obj.GetPersonsDetailed(person_search_param);
                                     if (arr_prp.Length != 0)
                                     {
                                         cntperson_obj = new ContactPerson();
 
-                                        cntperson_obj.CPERSID = Convert.ToInt32(arr_prp[0].Id);
+                                        cntperson_obj.CPERSID = arr_prp[0].Id;
                                         if (pcontid <= 0)
                                         {
                                             cntperson_obj.CONTID = new_contid;
@@ -461,12 +457,12 @@ namespace Selronix.SevenOffice
                                         cntperson_obj.REGDATE = System.DateTime.Now;
                                         cntperson_obj.WWW = arr_prp[0].Url;
 
-                                        arr_contactperson[selinumber] = cntperson_obj;
+                                        arr_contactperson[person_count] = cntperson_obj;
 
-                                        selinumber++;
+                                        person_count++;
                                     }
                                 }
-                                Array.Resize(ref arr_contactperson, selinumber);
+                                Array.Resize(ref arr_contactperson, person_count);
                             }                           
 
                             //check the phone number - mobile, primary or home
@@ -556,8 +552,7 @@ namespace Selronix.SevenOffice
                                 }
                             }
 
-                            int cust_id = 0;
-                            cust_id =  Get_Contact_CustId(item_cmpobj.Id, item_cmpobj.ExternalId);
+                            int cust_id =  Get_Contact_CustId(item_cmpobj.Id, item_cmpobj.ExternalId);
 
 
                             // New contacts get the freshly generated contid, dlvid and srcid. The
