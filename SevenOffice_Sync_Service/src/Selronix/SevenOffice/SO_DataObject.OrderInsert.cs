@@ -248,7 +248,7 @@ namespace Selronix.SevenOffice
                         }
                         else
                         {
-                            param.Value = _ord.PRODID.ToString().Trim();
+                            param.Value = _ord.PRODID.Trim();
                         }
                         cmd.Parameters.Add(param);
                         param = new SqlParameter("@PRODDESC", SqlDbType.VarChar, 60);
@@ -258,7 +258,7 @@ namespace Selronix.SevenOffice
                         }
                         else
                         {
-                            param.Value = _ord.PRODDESC.ToString().Trim();
+                            param.Value = _ord.PRODDESC.Trim();
                         }
                         cmd.Parameters.Add(param);
                         param = new SqlParameter("@CURR_PRICE", SqlDbType.Money, -1);

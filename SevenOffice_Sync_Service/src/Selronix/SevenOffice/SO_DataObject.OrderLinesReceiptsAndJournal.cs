@@ -634,7 +634,7 @@ Online_Reference=@Online_Reference where LINKID=@LINKID";
                     }
                     else
                     {
-                       _Online_Reference_two.Value = _Online_Reference; ;
+                       _Online_Reference_two.Value = _Online_Reference;
                     }
                     cmd.Parameters.Add(_Online_Reference_two);
                     
@@ -773,8 +773,7 @@ ISNULL(sum(ISNULL(salesamount, 0)), 0) - (ISNULL(sum(ISNULL(cash, 0)), 0) + ISNU
            }
            catch
            {
-               String s1 = "0";
-               return s1;
+               return "0";
            }
            finally
            {

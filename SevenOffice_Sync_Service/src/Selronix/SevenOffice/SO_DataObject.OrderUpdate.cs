@@ -377,7 +377,7 @@ update g_orderl set LINENUMBER=ol.rn from (select LINEID, row_number() over (ord
                 }
                 catch (Exception ex2)
                 {
-                    string newwqqq = ex2.Message;
+                    string errmsg = ex2.Message;
                     // The exception message is read into a local but not logged or returned;
                     // callers see only -1.
                     trans.Rollback();

@@ -467,7 +467,6 @@ namespace Selronix.SevenOffice
                 cmd.CommandText = "select distinct linkid from tblOrderPayment where  EndOfTheDayCount=@EndOfTheDayCount";
                 cmd.Parameters.AddWithValue("@EndOfTheDayCount",end_of_the_day_count);
                 adp = new SqlDataAdapter(cmd);
-                dtb = new DataTable();
                 adp.Fill(dtb);
             }
             catch (Exception)

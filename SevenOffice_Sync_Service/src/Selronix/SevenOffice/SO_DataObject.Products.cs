@@ -502,8 +502,7 @@ select PK_ID,ISNULL(PARENTID,0) as PARENTID,[DESCRIPTION],ISNULL((select top 1 [
         /// </summary>
         public string Get_Last_Sync_Date(int _opt)
         {
-            string _file_path = "";
-            _file_path = @"C:\Selronix\Selronix SevenOffice Synchronization\SO_Files";
+            string _file_path = @"C:\Selronix\Selronix SevenOffice Synchronization\SO_Files";
             if (!System.IO.Directory.Exists(_file_path))
             {
                 System.IO.Directory.CreateDirectory(_file_path);

@@ -72,9 +72,8 @@ END
                     trans.Commit();
 
                 }
-                catch (Exception ex0)
+                catch
                 {
-                    String ex = ex0.Message;
                     trans.Rollback();
                     ex_stat = -1;
                 }
@@ -124,7 +123,7 @@ END
 
         public int Check_Product_On_SO_ProductId(string _so_product_id)
         {
-            int ex = 0;
+            int pk_prodid = 0;
             con = new SqlConnection(ConnectionString);
             if (con.State == System.Data.ConnectionState.Closed)
             {
@@ -140,12 +139,12 @@ END
                 cmd.Parameters.AddWithValue("@Online_Reference", _so_product_id ?? string.Empty);
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    ex = 0;
+                    pk_prodid = 0;
 
                 }
                 else
                 {
-                    ex = Convert.ToInt32(cmd.ExecuteScalar());
+                    pk_prodid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 cmd.Dispose();
                 con.Close();
@@ -153,17 +152,17 @@ END
             }
             catch
             {
-                ex = 0;
+                pk_prodid = 0;
                 con.Close();
                 con.Dispose();
                 throw;
             }
-            return ex;
+            return pk_prodid;
         }
 
         public int Check_Product_On_PO_ProductNo(string _so_product_no)
         {
-            int ex = 0;
+            int pk_prodid = 0;
             con = new SqlConnection(ConnectionString);
             if (con.State == System.Data.ConnectionState.Closed)
             {
@@ -178,12 +177,12 @@ END
                 cmd.Parameters.AddWithValue("@PRODID", _so_product_no ?? string.Empty);
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    ex = 0;
+                    pk_prodid = 0;
 
                 }
                 else
                 {
-                    ex = Convert.ToInt32(cmd.ExecuteScalar());
+                    pk_prodid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 cmd.Dispose();
                 con.Close();
@@ -191,11 +190,11 @@ END
             }
             catch
             {
-                ex = 0;
+                pk_prodid = 0;
                 con.Close();
                 con.Dispose();
             }
-            return ex;
+            return pk_prodid;
         }
 
         /// <summary>
@@ -249,7 +248,7 @@ END
         /// </summary>
         public int Get_Product_Group()
         {
-            int ex = -1;
+            int pk_id = -1;
             con = new SqlConnection(ConnectionString);
             if (con.State == System.Data.ConnectionState.Closed)
             {
@@ -261,12 +260,12 @@ END
                 cmd = new SqlCommand("select top 1   COALESCE(MAX(isnull(PK_ID,-1)), -1) as PK_ID      from G_PRODGROUP  order by PK_ID asc", con);
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    ex = -1;
+                    pk_id = -1;
 
                 }
                 else
                 {
-                    ex = Convert.ToInt32(cmd.ExecuteScalar());
+                    pk_id = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 cmd.Dispose();
                 con.Close();
@@ -274,11 +273,11 @@ END
             }
             catch
             {
-                ex = -1;
+                pk_id = -1;
                 con.Close();
                 con.Dispose();
             }
-            return ex;
+            return pk_id;
         }
 
         /// <summary>
@@ -287,7 +286,7 @@ END
         /// </summary>
         public int Get_NR_From_Clisys(int _id)
         {
-            int ex = -1;
+            int nr = -1;
             con = new SqlConnection(ConnectionString);
             if (con.State == System.Data.ConnectionState.Closed)
             {
@@ -299,12 +298,12 @@ END
                 cmd = new SqlCommand("select top 1  COALESCE(MAX(isnull(NR,-1)), -1) as NR    from g_CLISYS where ID=" + _id.ToString() + "   order by NR asc", con);
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    ex = -1;
+                    nr = -1;
 
                 }
                 else
                 {
-                    ex = Convert.ToInt32(cmd.ExecuteScalar());
+                    nr = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 cmd.Dispose();
                 con.Close();
@@ -312,11 +311,11 @@ END
             }
             catch
             {
-                ex = -1;
+                nr = -1;
                 con.Close();
                 con.Dispose();
             }
-            return ex;
+            return nr;
         }
 
         /// <summary>
@@ -385,7 +384,7 @@ END
         /// </summary>
         public int Check_Vatcode_On_SO_VatcodeRate(decimal _taxrate)
         {
-            int ex = -1;
+            int vatcodeid = -1;
             con = new SqlConnection(ConnectionString);
             if (con.State == System.Data.ConnectionState.Closed)
             {
@@ -402,12 +401,12 @@ END
 
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    ex = -1;
+                    vatcodeid = -1;
 
                 }
                 else
                 {
-                    ex = Convert.ToInt32(cmd.ExecuteScalar());
+                    vatcodeid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
             }
             finally
@@ -416,7 +415,7 @@ END
                 con.Close();
                 con.Dispose();
             }
-            return ex;
+            return vatcodeid;
         }
 
         /// <summary>
@@ -461,7 +460,7 @@ END
         /// </summary>
         public int Get_Product_StoreId()
         {
-            int ex = -1;
+            int storeid = -1;
             con = new SqlConnection(ConnectionString);
             if (con.State == System.Data.ConnectionState.Closed)
             {
@@ -473,12 +472,12 @@ END
                 cmd = new SqlCommand("select top 1  COALESCE(MAX(isnull(PK_STOREID,-1)), -1) as PK_STOREID    from G_STORE  order by PK_STOREID asc", con);
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    ex = -1;
+                    storeid = -1;
 
                 }
                 else
                 {
-                    ex = Convert.ToInt32(cmd.ExecuteScalar());
+                    storeid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 cmd.Dispose();
                 con.Close();
@@ -486,11 +485,11 @@ END
             }
             catch
             {
-                ex = -1;
+                storeid = -1;
                 con.Close();
                 con.Dispose();
             }
-            return ex;
+            return storeid;
         }
 
         public int Insert_Product_Store_Entry(string DESCRIPTION)
@@ -526,7 +525,7 @@ END
         /// </summary>
         public int Get_WebsiteId()
         {
-            int ex = 0;
+            int websiteid = 0;
             con = new SqlConnection(ConnectionString);
             if (con.State == System.Data.ConnectionState.Closed)
             {
@@ -538,12 +537,12 @@ END
                 cmd = new SqlCommand("select top 1    COALESCE(MAX(isnull(WEBSITEID,0)), 0) as WEBSITEID    from W_WEBSITE where Enabled=1 and DeletedStatus is null  order  by WEBSITEID asc  ", con);
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    ex = 0;
+                    websiteid = 0;
 
                 }
                 else
                 {
-                    ex = Convert.ToInt32(cmd.ExecuteScalar());
+                    websiteid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 cmd.Dispose();
                 con.Close();
@@ -551,11 +550,11 @@ END
             }
             catch
             {
-                ex = 0;
+                websiteid = 0;
                 con.Close();
                 con.Dispose();
             }
-            return ex;
+            return websiteid;
         }
     }
 }

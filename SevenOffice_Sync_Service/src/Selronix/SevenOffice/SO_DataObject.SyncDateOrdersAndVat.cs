@@ -14,8 +14,7 @@ namespace Selronix.SevenOffice
         /// </summary>
         public void MakeEntry_Last_Sync_Date(int _opt)
         {
-            string path = "";
-            path = @"C:\Selronix\Selronix SevenOffice Synchronization\SO_Files";
+            string path = @"C:\Selronix\Selronix SevenOffice Synchronization\SO_Files";
 
             // CreateDirectory also creates any missing parent folders.
             if (!Directory.Exists(path))
@@ -175,7 +174,7 @@ namespace Selronix.SevenOffice
 
         public int Get_VatCodeId_On_Vatrate(decimal _vatrate)
         {
-            int namax = 0;
+            int vatcodeid = 0;
             con = new SqlConnection(ConnectionString);
 
             if (con.State == ConnectionState.Closed)
@@ -194,11 +193,11 @@ namespace Selronix.SevenOffice
                 // value, so each call costs two round trips.
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    namax = 0;
+                    vatcodeid = 0;
                 }
                 else
                 {
-                    namax = Convert.ToInt32(cmd.ExecuteScalar());
+                    vatcodeid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
             }
             catch
@@ -212,12 +211,12 @@ namespace Selronix.SevenOffice
             cmd.Dispose();
             con.Close();
             con.Dispose();
-            return namax;
+            return vatcodeid;
         }
 
         public int Get_VatCodeId_On_Pk_Prodid(int _pk_prodid)
         {
-            int namax = 0;
+            int vatcodeid = 0;
             con = new SqlConnection(ConnectionString);
 
             if (con.State == ConnectionState.Closed)
@@ -234,11 +233,11 @@ namespace Selronix.SevenOffice
             {
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    namax = 0;
+                    vatcodeid = 0;
                 }
                 else
                 {
-                    namax = Convert.ToInt32(cmd.ExecuteScalar());
+                    vatcodeid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
             }
             catch
@@ -252,13 +251,12 @@ namespace Selronix.SevenOffice
             cmd.Dispose();
             con.Close();
             con.Dispose();
-            return namax;
+            return vatcodeid;
         }
 
         public decimal Get_VatRate_On_VatcodeId(int _vatcodeid)
         {
-            decimal namax;
-            namax = 0;
+            decimal vatrate = 0;
 
             con = new SqlConnection(ConnectionString);
 
@@ -276,11 +274,11 @@ namespace Selronix.SevenOffice
             {
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    namax = 0;
+                    vatrate = 0;
                 }
                 else
                 {
-                    namax = Convert.ToDecimal(cmd.ExecuteScalar());
+                    vatrate = Convert.ToDecimal(cmd.ExecuteScalar());
                 }
             }
             catch
@@ -294,13 +292,13 @@ namespace Selronix.SevenOffice
             cmd.Dispose();
             con.Close();
             con.Dispose();
-            return namax;
+            return vatrate;
         }
 
 
         public int Check_Order_On_SO_OrderId(string _so_order_id)
         {
-            int namax = -1;
+            int linkid = -1;
             con = new SqlConnection(ConnectionString);
 
             if (con.State == ConnectionState.Closed)
@@ -318,11 +316,11 @@ namespace Selronix.SevenOffice
 
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    namax = -1;
+                    linkid = -1;
                 }
                 else
                 {
-                    namax = Convert.ToInt32(cmd.ExecuteScalar());
+                    linkid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
 
                 cmd.Dispose();
@@ -337,13 +335,13 @@ namespace Selronix.SevenOffice
             }
 
 
-            return namax;
+            return linkid;
         }
 
 
         public int Get_Linkid_Order()
         {
-            int namax = 1;
+            int linkid = 1;
             con = new SqlConnection(ConnectionString);
 
             if (con.State == ConnectionState.Closed)
@@ -361,11 +359,11 @@ namespace Selronix.SevenOffice
 
                 if (Convert.IsDBNull(cmd.ExecuteScalar()))
                 {
-                    namax = 1;
+                    linkid = 1;
                 }
                 else
                 {
-                    namax = Convert.ToInt32(cmd.ExecuteScalar());
+                    linkid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
 
                 cmd.Dispose();
@@ -381,7 +379,7 @@ namespace Selronix.SevenOffice
                 throw;
             }
 
-            return namax;
+            return linkid;
 
         }
 

@@ -590,7 +590,7 @@ select issuerId,AccNo,SUM(ISNULL(Credit_Card_Amount,0)) as Credit_Card_Amount,SU
             try
             {
                 cmd = new SqlCommand("UPDATE  Site_Activities_Details set STATUS=0 where ACT_ID=@ACT_ID", con, trans);
-                cmd.Parameters.AddWithValue("@ACT_ID", (object)_actid ?? string.Empty);
+                cmd.Parameters.AddWithValue("@ACT_ID", _actid ?? string.Empty);
                 ex_stat = cmd.ExecuteNonQuery();
                 trans.Commit();
                 con.Close();
